@@ -1,0 +1,64 @@
+using System;
+using System.Linq;
+using DevExtreme.AspNet.Data;
+using DevExtreme.AspNet.Mvc;
+using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Mvc;
+using CalroTra.Models;
+using Newtonsoft.Json;
+using CoordinateSharp;
+using SkyConnect;
+using System.Net.WebSockets;
+
+namespace CalroTra.Controllers {
+    public class FplController : BaseController {
+        private object _lock = new object();
+
+        public IActionResult Index() {
+            ViewData["BackOnly"] = "YES";
+            TempData["Title"] = "ROUTE MANAGER";
+            return View();
+        }
+
+        [HttpGet]
+        public object GetFPLList(DataSourceLoadOptions loadOptions) {
+            try {
+                using(aviatorContext ctx = new aviatorContext()) {
+                    var fpl = ctx.Fpl.ToList();
+
+                    return DataSourceLoader.Load(fpl, loadOptions);
+                }
+            } catch(Exception e) {
+                SkScLogger.LogException(e, "FplController GetFPLList", "ERROR");
+            }
+
+            return null;
+        }
+
+        [HttpPut]
+        public IActionResult UpdateFpl(int key, string values) {
+            try {
+                using(aviatorContext ctx = new aviatorContext()) {
+                    var fpl = ctx.Fpl.First(a => a.Id == key);
+                    JsonConvert.PopulateObject(values, fpl);
+                    ctx.SaveChanges();
+                }
+                return Ok();
+            } catch(Exception e) {
+                SkScLogger.LogException(e, "FplController UpdateFpl", "ERROR");
+            }
+
+            return null;
+        }
+
+        [HttpDelete]
+        public void DeleteFpl(int key) {
+
+        }
+
+        [HttpGet]
+        public JsonResult Scan4Fpl() {
+            return Json(true);
+        }
+    }
+}

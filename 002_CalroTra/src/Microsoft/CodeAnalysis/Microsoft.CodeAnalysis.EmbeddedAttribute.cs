@@ -1,0 +1,11 @@
+using System;
+
+namespace Microsoft.CodeAnalysis
+{
+    /// <summary>
+    /// Marks types that the compiler embeds into this assembly, so they are not taken as public
+    /// API.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Delegate | AttributeTargets.Struct, AllowMultiple = false, Inherited = false)]
+    sealed class EmbeddedAttribute : Attribute { }
+}
