@@ -23,7 +23,6 @@ using DevExtreme.AspNet.Mvc;
 #line default
 #line hidden
 #line 4 "/Views/Partials/_airportDataGridPartial.cshtml"
-using CalroTra.Data;
 
 #line default
 #line hidden
@@ -38,7 +37,6 @@ using CalroTra;
 #line default
 #line hidden
 #line 3 "/Views/_ViewImports.cshtml"
-using CalroTra.Data;
 
 #line default
 #line hidden

@@ -86,7 +86,6 @@ namespace AspNetCore
     #line default
     #line hidden
     #line 12 "C:\UTILS\CalroTraMono\CalroTra\Views\_ViewImports.cshtml"
-    using CalroTra.Data;
 
     #line default
     #line hidden
@@ -96,12 +95,10 @@ namespace AspNetCore
     #line default
     #line hidden
     #line 14 "C:\UTILS\CalroTraMono\CalroTra\Views\_ViewImports.cshtml"
-    using CalroTra.Models.AccountViewModels;
 
     #line default
     #line hidden
     #line 15 "C:\UTILS\CalroTraMono\CalroTra\Views\_ViewImports.cshtml"
-    using CalroTra.Models.ManageViewModels;
 
     #line default
     #line hidden
@@ -142,7 +139,6 @@ namespace AspNetCore
 #line hidden
     
     #line 10 "C:\UTILS\CalroTraMono\CalroTra\Views\Partials\_airportTabPanelPartial.cshtml"
-    using BasicMvcSample.Models;
 
 #line default
 #line hidden

@@ -18,17 +18,14 @@ using CalroTra.Models;
 #line default
 #line hidden
 #line 4 "E:\Documentos\JalraLor_NODaddy\Proyects\ServerNet\Views\_ViewImports.cshtml"
-using CalroTra.Models.Database;
 
 #line default
 #line hidden
 #line 5 "E:\Documentos\JalraLor_NODaddy\Proyects\ServerNet\Views\_ViewImports.cshtml"
-using CalroTra.Models.Engine;
 
 #line default
 #line hidden
 #line 6 "E:\Documentos\JalraLor_NODaddy\Proyects\ServerNet\Views\_ViewImports.cshtml"
-using CalroTra.Models.Other;
 
 #line default
 #line hidden
@@ -38,7 +35,6 @@ using DevExtreme.AspNet.Mvc;
 #line default
 #line hidden
 #line 8 "E:\Documentos\JalraLor_NODaddy\Proyects\ServerNet\Views\_ViewImports.cshtml"
-using DevExtreme.AspNet.Core;
 
 #line default
 #line hidden

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using System.Net.Sockets;
-using SkyConnector;
+using static SkyConnect.SkyConnector;
 using Microsoft.FlightSimulator.SimConnect;
 using Microsoft.AspNetCore.Html;
 using System.Collections.Concurrent;

@@ -6,6 +6,6 @@ namespace Microsoft.CodeAnalysis
     /// Marks types that the compiler embeds into this assembly, so they are not taken as public
     /// API.
     /// </summary>
-    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Delegate | AttributeTargets.Struct, AllowMultiple = false, Inherited = false)]
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Delegate | AttributeTargets.Struct | AttributeTargets.Enum | AttributeTargets.Interface, AllowMultiple = false, Inherited = false)]
     sealed class EmbeddedAttribute : Attribute { }
 }
