@@ -145,4 +145,10 @@ namespace CalroTra
             return false;
         }
     }
+
+    // The kinds of document folder that DataController.DocumentContent opens.
+    public enum airportDocFileType
+    {
+        FTYPE_AIRPORT = 1
+    }
 }
