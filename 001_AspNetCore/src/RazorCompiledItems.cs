@@ -1,0 +1,11 @@
+// Registers the compiled views, so that MVC finds them by their paths.
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItem(typeof(AspNetCore.Views_PFD_Index), @"mvc.1.0.view", @"/Views/PFD/Index.cshtml")]
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItem(typeof(AspNetCore.Views_Partials__airportDataGridPartial), @"mvc.1.0.view", @"/Views/Partials/_airportDataGridPartial.cshtml")]
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItem(typeof(AspNetCore.Views_Partials__airportTabPanelPartial), @"mvc.1.0.view", @"/Views/Partials/_airportTabPanelPartial.cshtml")]
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItem(typeof(AspNetCore.Views_Partials__documentViewerPartial), @"mvc.1.0.view", @"/Views/Partials/_documentViewerPartial.cshtml")]
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItem(typeof(AspNetCore.Views_Partials__musicPlayerPartial), @"mvc.1.0.view", @"/Views/Partials/_musicPlayerPartial.cshtml")]
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItem(typeof(AspNetCore.Views_Partials__routeAirportFormPartial), @"mvc.1.0.view", @"/Views/Partials/_routeAirportFormPartial.cshtml")]
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItem(typeof(AspNetCore.Views_Partials__routeAirportIlsPartial), @"mvc.1.0.view", @"/Views/Partials/_routeAirportIlsPartial.cshtml")]
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItem(typeof(AspNetCore.Views_Partials__routeAirportRadioPartial), @"mvc.1.0.view", @"/Views/Partials/_routeAirportRadioPartial.cshtml")]
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItem(typeof(AspNetCore.Views_Partials__routeAirportTabsPartial), @"mvc.1.0.view", @"/Views/Partials/_routeAirportTabsPartial.cshtml")]
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItem(typeof(AspNetCore.Views_Partials__efisControlsDisplayPartial), @"mvc.1.0.view", @"/Views/Partials/_efisControlsDisplayPartial.cshtml")]
