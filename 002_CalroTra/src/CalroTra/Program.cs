@@ -43,10 +43,10 @@ namespace CalroTra
                     {
                         // && binds tighter than ||, so this matches any process named
                         // calrotra*, or a dotnet host whose main window title starts with
-                        // calrotra. The exit happens before InitLogger runs.
+                        // calrotra. The exit happens before InitLogger runs, so the line is written at once.
                         if (process.ProcessName.ToLower().StartsWith("calrotra") || process.ProcessName.ToLower().Contains("dotnet") && process.MainWindowTitle.ToLower().StartsWith("calrotra"))
                         {
-                            SkScLogger.Log("JalraLor server is already running, exiting this process.", "INFO");
+                            SkScLogger.doLog("JalraLor server is already running, exiting this process.", "INFO");
                             Environment.Exit(-109);
                             return;
                         }
