@@ -305,7 +305,7 @@ namespace CalroTra
                                         {
                                             string eventName = res.eventName;
                                             string flightFile = res.value;
-                                            flightFile = flightFile.Replace('/', '\\');
+                                            flightFile = flightFile.Replace('/', System.IO.Path.DirectorySeparatorChar);
                                             if (!string.IsNullOrEmpty(SkScConfig.documentFolder) && !string.IsNullOrEmpty(eventName) && !string.IsNullOrEmpty(flightFile))
                                             {
                                                 SkScLogger.Log("flightload command received: " + eventName + " " + flightFile, "INFO");

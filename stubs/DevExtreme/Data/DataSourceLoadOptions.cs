@@ -18,6 +18,8 @@ namespace DevExtreme.AspNet.Data
         public JArray Sort { get; set; }
         public JArray Filter { get; set; }
         public JArray TotalSummary { get; set; }
+        // [{selector, desc}]: one level of grouping
+        public JArray Group { get; set; }
     }
 
     public class DataSourceLoadOptionsBinder : IModelBinder
@@ -35,7 +37,8 @@ namespace DevExtreme.AspNet.Data
                 IsCountQuery = bool.TryParse(Get("isCountQuery"), out var icq) && icq,
                 Sort = GetJson("sort"),
                 Filter = GetJson("filter"),
-                TotalSummary = GetJson("totalSummary")
+                TotalSummary = GetJson("totalSummary"),
+                Group = GetJson("group")
             };
             bindingContext.Result = ModelBindingResult.Success(options);
             return Task.CompletedTask;

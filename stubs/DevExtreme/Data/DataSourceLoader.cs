@@ -58,6 +58,16 @@ namespace DevExtreme.AspNet.Data
                 }
                 page = sorted;
             }
+            if (options.Group != null && options.Group.Count > 0)
+            {
+                // Grouped data is a list of { key, items }, ordered by key; skip and take count groups.
+                var selector = (string)options.Group[0]["selector"];
+                var desc = options.Group[0]["desc"] != null && (bool)options.Group[0]["desc"];
+                var groups = page.GroupBy(o => GetValue(o, selector)).Select(g => (object)new { key = g.Key, items = g.ToList(), count = g.Count() });
+                Func<object, object> groupKey = g => GetValue(g, "key");
+                var comparer = Comparer<object>.Create(CompareValues);
+                page = desc ? groups.OrderByDescending(groupKey, comparer) : groups.OrderBy(groupKey, comparer);
+            }
             if (options.Skip > 0)
             {
                 page = page.Skip(options.Skip);

@@ -53,12 +53,33 @@ namespace CalroTra.Controllers {
 
         [HttpDelete]
         public void DeleteFpl(int key) {
-
+            using(aviatorContext ctx = new aviatorContext()) {
+                ctx.Fpl.Remove(ctx.Fpl.First(a => a.Id == key));
+                ctx.SaveChanges();
+            }
         }
 
         [HttpGet]
         public JsonResult Scan4Fpl() {
-            return Json(true);
+            try {
+                using(aviatorContext ctx = new aviatorContext()) {
+                    foreach(var file in System.IO.Directory.GetFiles(SkScConfig.documentFolder, "*.pln", new System.IO.EnumerationOptions { RecurseSubdirectories = true, MatchCasing = System.IO.MatchCasing.CaseInsensitive })) {
+                        var filename = System.IO.Path.GetRelativePath(SkScConfig.documentFolder, file);
+                        if(!ctx.Fpl.Any(a => a.Filename == filename)) {
+                            var doc = new System.Xml.XmlDocument();
+                            doc.Load(file);
+                            var fp = doc["SimBase.Document"]["FlightPlan.FlightPlan"];
+                            ctx.Fpl.Add(new Fpl { Filename = filename, Departure = fp["DepartureID"]?.InnerText, Destination = fp["DestinationID"]?.InnerText, Description = fp["Descr"]?.InnerText ?? fp["Title"]?.InnerText });
+                        }
+                    }
+                    ctx.SaveChanges();
+                }
+                return Json(true);
+            } catch(Exception e) {
+                SkScLogger.LogException(e, "FplController Scan4Fpl", "ERROR");
+            }
+
+            return Json(false);
         }
     }
 }
