@@ -395,6 +395,12 @@ namespace CalroTra
 
         public static void LicenseBackup(bool force = false)
         {
+            // BACKUP BESIDE THE data_ BACKUPS OF SkScLogger.performBackup
+            string backupFile = Path.Combine(Directory.GetCurrentDirectory(), "license.bck");
+            if (force || !File.Exists(backupFile))
+            {
+                File.Copy(Path.Combine(Path.GetDirectoryName(aviatorContext.database_path), "license.txt"), backupFile, true);
+            }
         }
 
         // CHECK FOR LICENSE

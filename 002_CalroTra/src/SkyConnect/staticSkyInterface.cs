@@ -35,14 +35,28 @@ namespace SkyConnect
             skyInterface.setMusicStatus(skyPlayer.playState);
         }
 
+        private static CalroTra.NetKnobster netKnobster;
+
+        // The Knobster's event codes 0x80 to 0x86 are the knob keys F17 to F23.
         public static void keyHookStart()
         {
             skyKeyHook.Start();
+            netKnobster = new CalroTra.NetKnobster();
+            netKnobster.OnKnobsterEvent += (sender, code) => skyInterface.keyHookEvent((ConsoleKey)code);
+            try
+            {
+                netKnobster.Start();
+            }
+            catch (DllNotFoundException)
+            {
+                CalroTra.SkScLogger.Log("Knobster library libknobster not found, Knobster thread canceled.", "INFO");
+            }
         }
 
         public static void keyHookStop()
         {
             skyKeyHook?.Stop();
+            netKnobster?.Stop();
         }
 
         // Turns the OBS so that the radial error becomes zero: the needle centres on the current radial.

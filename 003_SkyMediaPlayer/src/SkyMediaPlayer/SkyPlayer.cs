@@ -12,7 +12,7 @@ namespace SkyMediaPlayer
         /// instance owns its own player object before the constructor sets the volume.
         /// </summary>
         public WMPLib.WindowsMediaPlayer player = (WMPLib.WindowsMediaPlayer)Activator.CreateInstance(
-          Marshal.GetTypeFromCLSID(new Guid("6bf52a52-394a-11d3-b153-00c04f79faa6")));
+          Marshal.GetTypeFromCLSID(new Guid("6bf52a52-394a-11d3-b153-00c04f79faa6")) ?? typeof(WMPLib.WindowsMediaPlayer));
         //得到状态
         public int playState 
         {
@@ -93,6 +93,11 @@ namespace SkyMediaPlayer
             // The value is passed through unchecked.
             player.settings.volume = volume;
 
+        }
+
+        public void setStatusChangeEvent(WMPLib._WMPOCXEvents_StatusChangeEventHandler handler)
+        {
+            player.StatusChange += handler;
         }
 
     }

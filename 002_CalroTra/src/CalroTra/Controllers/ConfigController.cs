@@ -67,9 +67,10 @@ namespace CalroTra.Controllers
 
                 string activationFile = Path.Combine(Path.GetDirectoryName(aviatorContext.database_path), "elevation");
                 string elevationFile = Path.Combine(activationFile, "all10.zip");
+                Directory.CreateDirectory(activationFile);
 
                 var webClient = new WebClient();
-                webClient.DownloadFile("https://www.ngdc.noaa.gov/mgg/topo/DATATILES/elev/all10g.zip", elevationFile);
+                webClient.DownloadFile(SkScConfig.getString("server:globe", "https://www.ngdc.noaa.gov/mgg/topo/DATATILES/elev/all10g.zip"), elevationFile);
                 SkScLogger.Log("ConfigController GLOBE data downloaded.", "INFO");
 
                 SkScLogger.Log("ConfigController GLOBE data extraction...", "INFO");
@@ -100,7 +101,7 @@ namespace CalroTra.Controllers
         [Route("api/file-manager-file-system", Name = "BackupManagementFileSystemApi")]
         public object FileSystem(FileSystemCommand command, string arguments)
         {
-            string dataPath = "";
+            string dataPath = Directory.GetCurrentDirectory();
 
             if (!Directory.Exists(dataPath))
             {

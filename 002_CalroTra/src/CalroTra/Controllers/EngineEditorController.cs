@@ -12,7 +12,7 @@ namespace CalroTra.Controllers {
 
         public JsonResult SaveEngineConfig(string dato) {
             dynamic schema = JsonConvert.DeserializeObject(dato);
-            var aName = "";
+            var aName = SkyConnect.staticSkyInterface.skyInterface.thisAircraftFolder;
             var aName2 = Path.GetFileName(aName);
             if(aName2.ToLower() != "default") {
                 var f_path_src = Path.Combine(aName, "engine.data");
