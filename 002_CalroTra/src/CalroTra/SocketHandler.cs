@@ -81,11 +81,9 @@ namespace CalroTra
                 ses = SkSc_Sessions.GetSession(zSession);
                 if (ses == null)
                 {
+                    // The WebSocket response has started, so the new session cannot go into the cookie.
                     ses = new SkSc_Session();
-                    if (SkSc_Sessions.AddSession(ses))
-                    {
-                        contexto.Session.SetString("Aviator_Session", ses.key);
-                    }
+                    SkSc_Sessions.AddSession(ses);
                 }
                 RefreshSession();
             }
@@ -158,8 +156,6 @@ namespace CalroTra
         }
         async Task EchoLoop()
         {
-            string zSession = contexto.Session.GetString("Aviator_Session");
-            SkSc_Session ses = SkSc_Sessions.GetSession(zSession);
             byte[] buffer = new byte[BufferSize];
             var seg = new System.ArraySegment<byte>(buffer);
             bool ws_error = false;

@@ -28,6 +28,8 @@ namespace SkyConnect
         public SkyConnector skyConnector = null;
 
         private DateTime tickTime = DateTime.Now;
+        public DateTime bp = DateTime.Now;
+        public int knobLongPress = 500;
         public long simCount = -1;
 
         private static DateTime onAirFrom;
@@ -4378,6 +4380,15 @@ namespace SkyConnect
                         increaseFunction( "knob/press_counterclockwise" );
                         increaseFunctionCount();
 
+                        break;
+
+                    // The knob button's down (F22) and up (F23): a hold of more than knobLongPress ms is a long press.
+                    case ConsoleKey.F22:
+                        bp = DateTime.Now;
+                        break;
+
+                    case ConsoleKey.F23:
+                        keyHookEvent( ( DateTime.Now - bp ).TotalMilliseconds <= knobLongPress ? ConsoleKey.F16 : ConsoleKey.F21 );
                         break;
                 }
             }
