@@ -18,8 +18,13 @@ namespace CalroTra.Tests
         // The program's own build output, in the configuration of this test build (bin/<configuration>/net10.0).
         public static string ProgramOutput => Path.Combine(ProjectFolder, "bin", new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar)).Parent.Name, "net10.0");
 
+        // The height, in metres, of the GLOBE cells around the stand-in aircraft (KSEA, tile e10g).
+        public const short ElevationMetres = 120;
+
         private readonly List<string> log = new List<string>();
+        public readonly List<string> LicenseLog = new List<string>();
         private Process server;
+        public Process LicenseServer { get; private set; }
 
         public ServerFixture()
         {
@@ -32,6 +37,13 @@ namespace CalroTra.Tests
                 .Replace("7667", Port.ToString()).Replace("7668", LicensePort.ToString()));
             CopyFolder(ProgramOutput, Path.Combine(Root, "bin"));
 
+            // isEGPWSActive looks for a10g; e10g holds the aircraft's position. Sparse files, filled only near it.
+            var tiles = Path.Combine(DataFolder, "elevation", "all10");
+            Directory.CreateDirectory(tiles);
+            WriteTile(Path.Combine(tiles, "a10g"), 4800, 90, -180, 0, 0, 0, 0);
+            WriteTile(Path.Combine(tiles, "e10g"), 6000, 50, -180, 47.0, 48.0, -123.0, -122.0, ElevationMetres);
+
+            LicenseServer = StartLicenseServer();
             server = Start(Path.Combine(Root, "bin", "CalroTra"), "", Root, log);
             Http = new HttpClient(new HttpClientHandler { UseCookies = true, CookieContainer = new CookieContainer() }) { BaseAddress = new Uri("http://127.0.0.1:" + Port) };
             WaitFor("Listening on URL", TimeSpan.FromSeconds(60));
@@ -40,6 +52,42 @@ namespace CalroTra.Tests
             {
                 try { Http.GetAsync("/Error/Test").Result.EnsureSuccessStatusCode(); break; }
                 catch when (DateTime.Now < until) { Thread.Sleep(250); }
+            }
+        }
+
+        public Process StartLicenseServer()
+        {
+            var dll = Path.Combine(RepoRoot, "stubs", "LicenseServer", "bin", new DirectoryInfo(ProgramOutput).Parent.Name, "net10.0", "LicenseServer.dll");
+            var process = Start("dotnet", "\"" + dll + "\" " + LicensePort, Root, LicenseLog);
+            var until = DateTime.Now.AddSeconds(30);
+            while (!LicenseLogText.Contains("listening") && DateTime.Now < until)
+            {
+                Thread.Sleep(100);
+            }
+            return process;
+        }
+
+        public string LicenseLogText
+        {
+            get { lock (LicenseLog) return string.Join("\n", LicenseLog); }
+        }
+
+        // A GLOBE tile of the given rows (10800 columns, 16-bit little-endian, from its north-west corner at
+        // north/west), zero but for the cells between the given latitudes and longitudes.
+        public static void WriteTile(string file, int rows, double north, double west, double lat0, double lat1, double lon0, double lon1, short metres = 0)
+        {
+            using (var stream = new FileStream(file, FileMode.Create))
+            {
+                stream.SetLength(10800L * rows * 2);
+                var value = BitConverter.GetBytes(metres);
+                for (int row = (int)((north - lat1) * 120); row < (int)((north - lat0) * 120); row++)
+                {
+                    for (int col = (int)((lon0 - west) * 120); col < (int)((lon1 - west) * 120); col++)
+                    {
+                        stream.Position = (row * 10800L + col) * 2;
+                        stream.Write(value, 0, 2);
+                    }
+                }
             }
         }
 
@@ -75,6 +123,7 @@ namespace CalroTra.Tests
         public void Dispose()
         {
             try { server.Kill(true); server.WaitForExit(10000); } catch { }
+            try { LicenseServer.Kill(true); } catch { }
             try { Directory.Delete(Root, true); } catch { }
         }
 
