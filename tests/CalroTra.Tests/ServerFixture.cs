@@ -13,6 +13,7 @@ namespace CalroTra.Tests
         public string Root { get; } = Path.Combine(Path.GetTempPath(), "calrotra-test-" + Guid.NewGuid().ToString("N"));
         public string DataFolder => Path.Combine(Root, "Data");
         public HttpClient Http { get; }
+        public CookieContainer Cookies { get; } = new CookieContainer();
         public static string RepoRoot { get; } = FindRepoRoot();
         public static string ProjectFolder => Path.Combine(RepoRoot, "002_CalroTra", "src", "CalroTra");
         // The program's own build output, in the configuration of this test build (bin/<configuration>/net10.0).
@@ -45,7 +46,7 @@ namespace CalroTra.Tests
 
             LicenseServer = StartLicenseServer();
             server = Start(Path.Combine(Root, "bin", "CalroTra"), "", Root, log);
-            Http = new HttpClient(new HttpClientHandler { UseCookies = true, CookieContainer = new CookieContainer() }) { BaseAddress = new Uri("http://127.0.0.1:" + Port) };
+            Http = new HttpClient(new HttpClientHandler { UseCookies = true, CookieContainer = Cookies }) { BaseAddress = new Uri("http://127.0.0.1:" + Port) };
             WaitFor("Listening on URL", TimeSpan.FromSeconds(60));
             var until = DateTime.Now.AddSeconds(60);
             while (true)

@@ -1,0 +1,84 @@
+using System.Collections.Concurrent;
+using System.Net.WebSockets;
+using System.Text;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace CalroTra.Tests
+{
+    // A WebSocket client of /ws, as the browser's page is: it keeps the latest value of each function.
+    public class SkyClient : IDisposable
+    {
+        public readonly ConcurrentDictionary<string, string> Values = new ConcurrentDictionary<string, string>();
+        public readonly ConcurrentQueue<string> Received = new ConcurrentQueue<string>();
+        private readonly ClientWebSocket socket = new ClientWebSocket();
+
+        public static async Task<SkyClient> Connect(ServerFixture server)
+        {
+            var client = new SkyClient();
+            // The session cookie that the pages get, if the test visited one.
+            var cookies = server.Cookies.GetCookieHeader(server.Http.BaseAddress);
+            if (!string.IsNullOrEmpty(cookies))
+            {
+                client.socket.Options.SetRequestHeader("Cookie", cookies);
+            }
+            await client.socket.ConnectAsync(new Uri("ws://127.0.0.1:" + ServerFixture.Port + "/ws"), CancellationToken.None);
+            _ = client.ReceiveLoop();
+            return client;
+        }
+
+        private async Task ReceiveLoop()
+        {
+            var buffer = new byte[65536];
+            try
+            {
+                while (socket.State == WebSocketState.Open)
+                {
+                    var message = new StringBuilder();
+                    WebSocketReceiveResult result;
+                    do
+                    {
+                        result = await socket.ReceiveAsync(buffer, CancellationToken.None);
+                        message.Append(Encoding.ASCII.GetString(buffer, 0, result.Count));
+                    }
+                    while (!result.EndOfMessage);
+                    Received.Enqueue(message.ToString());
+                    var json = JObject.Parse(message.ToString());
+                    Values[(string)json["Function"]] = (string)json["DataDef"]?["DataValue"] ?? "";
+                }
+            }
+            catch
+            {
+            }
+        }
+
+        public Task Send(object command)
+        {
+            var bytes = Encoding.ASCII.GetBytes(JsonConvert.SerializeObject(command));
+            return socket.SendAsync(bytes, WebSocketMessageType.Text, true, CancellationToken.None);
+        }
+
+        // Waits until the function's latest value passes the check; returns that value.
+        public string WaitFor(string function, Func<string, bool> check, int seconds = 10)
+        {
+            var until = DateTime.Now.AddSeconds(seconds);
+            string value = null;
+            while (DateTime.Now < until)
+            {
+                if (Values.TryGetValue(function, out value) && check(value))
+                {
+                    return value;
+                }
+                Thread.Sleep(50);
+            }
+            Assert.Fail(function + " never passed the check; last value: " + value);
+            return null;
+        }
+
+        public void Dispose()
+        {
+            socket.Abort();
+            socket.Dispose();
+        }
+    }
+}
