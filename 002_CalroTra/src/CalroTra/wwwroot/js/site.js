@@ -74,6 +74,36 @@ function softkey_menu_FPL() {
     $("#softkey_panel").load("/PFD/GetRoutePartial");
 }
 
+// The airport detail tabs: the airport's form, runways, ILS and VORs, taken from the loaded route when it holds the
+// airport (GetWaypointData's metadata), else the airport's row alone.
+function showAirport(icao) {
+    $.getJSON("/Data/GetRouteWaypoints", function (waypoints) {
+        var waypoint = (waypoints || []).find(w => w.identifier == icao && w.metadata);
+        airport_data = waypoint ? waypoint.metadata : { airport: last_selected_data };
+        try2PopulateGrids(airport_data);
+    });
+}
+
+function try2PopulateGrids(data) {
+    var fill = function (id, widget, option, value) {
+        var instance = $(id).length ? DevExpress.ui[widget].getInstance($(id)[0]) : null;
+        if (instance) instance.option(option, value || []);
+    };
+    if (data) {
+        fill("#routeFormAirport", "dxForm", "formData", data.airport);
+        fill("#RunwayGrid", "dxDataGrid", "dataSource", data.runways);
+        fill("#IlsGrid", "dxDataGrid", "dataSource", data.ils);
+        fill("#VorGrid", "dxDataGrid", "dataSource", data.vordme);
+    }
+}
+
+// A radio frequency in MHz, whatever number of digits it is stored with: 118300 and 11830 show 118.30.
+function checkFrequencySize(row) {
+    var f = row.Item1;
+    while (f >= 1000) f = f / 10;
+    return f.toFixed(2);
+}
+
 $(function () {
     skyConnect();
     setInterval(function () { skySend({ type: "PING" }); }, 10000);
