@@ -1,6 +1,7 @@
 // Stand-in for Microsoft.FlightSimulator.SimConnect (the simulator's client library; the simulator is not
 // available here). It plays a simulator with one aircraft standing on the ground, whose variables start from
 // sim.json beside this file. Only the members that SkyConnector and SkyInterface call.
+// The simulator quits when a file named "quit" appears beside sim.json (it is removed); a new connection starts it again.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -149,12 +150,14 @@ namespace Microsoft.FlightSimulator.SimConnect
         private readonly ConcurrentDictionary<string, string> files = new ConcurrentDictionary<string, string>();
         private readonly Stopwatch clock = Stopwatch.StartNew();
         private readonly string aircraftFile;
+        private readonly string quitFile;
         private long frames;
         private double lastFrameTime;
 
         public SimConnect(string szName, IntPtr hWnd, uint UserEventWin32, WaitHandle hEventHandle, uint ConfigIndex)
         {
             string folder = Path.GetDirectoryName(SourceFile());
+            quitFile = Path.Combine(folder, "quit");
             using (JsonDocument json = JsonDocument.Parse(File.ReadAllText(Path.Combine(folder, "sim.json")), new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip }))
             {
                 aircraftFile = Path.GetFullPath(Path.Combine(folder, json.RootElement.GetProperty("aircraft").GetString()));
@@ -182,6 +185,12 @@ namespace Microsoft.FlightSimulator.SimConnect
         /// </summary>
         public void ReceiveMessage()
         {
+            if (File.Exists(quitFile))
+            {
+                File.Delete(quitFile);
+                OnRecvQuit?.Invoke(this, new SIMCONNECT_RECV());
+                return;
+            }
             double now = clock.Elapsed.TotalSeconds;
             if (frames++ == 0)
             {

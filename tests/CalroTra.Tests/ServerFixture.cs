@@ -56,6 +56,22 @@ namespace CalroTra.Tests
             }
         }
 
+        // Runs SQL with the values as parameters $0, $1, ... on the program's working database.
+        public void Sql(string sql, params object[] values)
+        {
+            using (var connection = new Microsoft.Data.Sqlite.SqliteConnection("Data Source=" + Path.Combine(DataFolder, "jalralor.db")))
+            {
+                connection.Open();
+                var command = connection.CreateCommand();
+                command.CommandText = sql;
+                for (int i = 0; i < values.Length; i++)
+                {
+                    command.Parameters.AddWithValue("$" + i, values[i]);
+                }
+                command.ExecuteNonQuery();
+            }
+        }
+
         public Process StartLicenseServer()
         {
             var dll = Path.Combine(RepoRoot, "stubs", "LicenseServer", "bin", new DirectoryInfo(ProgramOutput).Parent.Name, "net10.0", "LicenseServer.dll");

@@ -13,12 +13,12 @@ namespace CalroTra.Tests
         public readonly ConcurrentQueue<string> Received = new ConcurrentQueue<string>();
         private readonly ClientWebSocket socket = new ClientWebSocket();
 
-        public static async Task<SkyClient> Connect(ServerFixture server)
+        public static async Task<SkyClient> Connect(ServerFixture server, bool withSession = true)
         {
             var client = new SkyClient();
             // The session cookie that the pages get, if the test visited one.
             var cookies = server.Cookies.GetCookieHeader(server.Http.BaseAddress);
-            if (!string.IsNullOrEmpty(cookies))
+            if (withSession && !string.IsNullOrEmpty(cookies))
             {
                 client.socket.Options.SetRequestHeader("Cookie", cookies);
             }
@@ -44,7 +44,7 @@ namespace CalroTra.Tests
                     while (!result.EndOfMessage);
                     Received.Enqueue(message.ToString());
                     var json = JObject.Parse(message.ToString());
-                    Values[(string)json["Function"]] = (string)json["DataDef"]?["DataValue"] ?? "";
+                    Values[(string)json["Function"]] = json["DataDef"] is JObject data ? (string)data["DataValue"] : "";
                 }
             }
             catch

@@ -26,5 +26,79 @@ namespace CalroTra.Tests
             client.WaitFor("autopilot/altitude_selected", v => v == "4500", 2);
             Assert.True(client.Received.Count - first < 20, "only changes follow");
         }
+    
+        [Fact]
+        public async Task AnEventReachesTheSimulator()
+        {
+            using var client = await SkyClient.Connect(server);
+            var heading = int.Parse(client.WaitFor("autopilot/heading_selected", v => v != ""));
+            await client.Send(new { type = "event", eventName = "HEADING_BUG_INC", value = "0" });
+            client.WaitFor("autopilot/heading_selected", v => v == (heading + 1).ToString());
+            await client.Send(new { type = "event", eventName = "HEADING_BUG_DEC", value = "0" });
+            client.WaitFor("autopilot/heading_selected", v => v == heading.ToString());
+        }
+
+        [Fact]
+        public async Task TheKnobFunctionIsSetWithTheSessionOfTheSocket()
+        {
+            // With no session cookie the socket makes its own session.
+            using var client = await SkyClient.Connect(server, withSession: false);
+            client.WaitFor("knob/active_function", v => v != null);
+            await client.Send(new { type = "function", name = "knob/active_function", action = "set", value = "autopilot/heading_selected" });
+            client.WaitFor("knob/active_function", v => v == "autopilot/heading_selected");
+            Assert.Matches("^[0-9a-f]{32}$", client.WaitFor("knob/session_id", v => v != ""));
+            await client.Send(new { type = "function", name = "knob/active_function", action = "set", value = "" });
+            client.WaitFor("knob/active_function", v => v == "");
+        }
+
+        [Fact]
+        public async Task PingAnswersPong()
+        {
+            using var client = await SkyClient.Connect(server);
+            client.WaitFor("aircraft/title", v => v != "");
+            await client.Send(new { type = "PING" });
+            client.WaitFor("PONG", v => true);
+        }
+
+        [Fact]
+        public async Task AFlightLoadsAndReloads()
+        {
+            await server.Http.GetStringAsync("/Data/DocumentContent?path=flights&command=GetDirContents&arguments=" + Uri.EscapeDataString("{\"pathInfo\":[]}"));
+            var flight = Path.Combine(server.DataFolder, "flights", "saved", "test.flt");
+            Directory.CreateDirectory(Path.GetDirectoryName(flight));
+            File.WriteAllText(flight, "[Main]");
+            int Loads() => server.Log.Split('\n').Count(l => l.Contains("FLT file detected " + flight));
+            using var client = await SkyClient.Connect(server);
+            await client.Send(new { type = "flightload", eventName = "flt", value = "saved/test.flt" });
+            server.WaitFor("FLT file detected " + flight, TimeSpan.FromSeconds(30));
+            await client.Send(new { type = "flightload", eventName = "reload", value = "" });
+            var until = DateTime.Now.AddSeconds(30);
+            while (Loads() < 2 && DateTime.Now < until)
+            {
+                Thread.Sleep(100);
+            }
+            Assert.Equal(2, Loads());
+        }
+
+        [Fact]
+        public async Task WhenTheSimulatorQuitsClientsAreResetAndRefreshOnReconnect()
+        {
+            // As the page does: on RESET it closes its socket and connects again with its session.
+            using (var client = await SkyClient.Connect(server))
+            {
+                client.WaitFor("aircraft/title", v => v != "");
+                File.WriteAllText(Path.Combine(ServerFixture.RepoRoot, "stubs", "SimConnect", "quit"), "");
+                client.WaitFor("RESET", v => true);
+            }
+            Thread.Sleep(500);
+            using var again = await SkyClient.Connect(server);
+            again.WaitFor("aircraft/title", v => v == "Cessna Skyhawk Stand-in");
+            // Connected again: FunctionCall acts.
+            Thread.Sleep(3000);
+            await again.Send(new { type = "function", name = "autopilot/heading_selected", action = "up", value = "" });
+            again.WaitFor("autopilot/heading_selected", v => v == "164");
+            await again.Send(new { type = "function", name = "autopilot/heading_selected", action = "down", value = "" });
+            again.WaitFor("autopilot/heading_selected", v => v == "163");
+        }
     }
 }

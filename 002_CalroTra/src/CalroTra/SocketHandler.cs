@@ -49,7 +49,7 @@ namespace CalroTra
                     ses.userData.TryAdd(skyFunction.Function, skyFunction.DataDef.DataValue);
                     var json = JsonConvert.SerializeObject(skyFunction);
                     var bytes = new System.ArraySegment<byte>(System.Text.Encoding.ASCII.GetBytes(json), 0, json.Length);
-                    socket.SendAsync(bytes, System.Net.WebSockets.WebSocketMessageType.Text, true, System.Threading.CancellationToken.None);
+                    lock (_lock) socket.SendAsync(bytes, System.Net.WebSockets.WebSocketMessageType.Text, true, System.Threading.CancellationToken.None).Wait();
                 }
                 catch (Exception)
                 {
@@ -69,7 +69,7 @@ namespace CalroTra
             };
             var json = JsonConvert.SerializeObject(skyFunction);
             var bytes = new System.ArraySegment<byte>(System.Text.Encoding.ASCII.GetBytes(json), 0, json.Length);
-            socket.SendAsync(bytes, System.Net.WebSockets.WebSocketMessageType.Text, true, System.Threading.CancellationToken.None);
+            lock (_lock) socket.SendAsync(bytes, System.Net.WebSockets.WebSocketMessageType.Text, true, System.Threading.CancellationToken.None).Wait();
             ses.isToResetClient = false;
         }
 
@@ -131,7 +131,7 @@ namespace CalroTra
                             {
                                 var json = JsonConvert.SerializeObject(skyFunction);
                                 var bytes = new System.ArraySegment<byte>(System.Text.Encoding.ASCII.GetBytes(json), 0, json.Length);
-                                socket.SendAsync(bytes, System.Net.WebSockets.WebSocketMessageType.Text, true, System.Threading.CancellationToken.None);
+                                lock (_lock) socket.SendAsync(bytes, System.Net.WebSockets.WebSocketMessageType.Text, true, System.Threading.CancellationToken.None).Wait();
                                 ses.userData[skyFunction.Function] = skyFunction.DataDef.DataValue;
                             }catch(Exception Ex)
                             {
@@ -351,7 +351,7 @@ namespace CalroTra
                                                 Function = "PONG"
                                             });
                                             var bytes = new System.ArraySegment<byte>(System.Text.Encoding.ASCII.GetBytes(strReturn), 0, strReturn.Length);
-                                            await socket.SendAsync(bytes, WebSocketMessageType.Text, true, CancellationToken.None);
+                                            lock (_lock) socket.SendAsync(bytes, WebSocketMessageType.Text, true, CancellationToken.None).Wait();
                                             break;
                                         }
                                 }
