@@ -1,5 +1,4 @@
 using System.Net;
-using Microsoft.Data.Sqlite;
 using Newtonsoft.Json.Linq;
 
 namespace CalroTra.Tests
@@ -15,28 +14,6 @@ namespace CalroTra.Tests
             this.server = server;
         }
 
-        // Runs one SQL statement on the program's database; returns its rows.
-        internal static List<object[]> Sql(ServerFixture server, string sql, params object[] values)
-        {
-            using var connection = new SqliteConnection("Data Source=" + Path.Combine(server.DataFolder, "jalralor.db") + ";Pooling=False");
-            connection.Open();
-            using var command = connection.CreateCommand();
-            command.CommandText = sql;
-            for (int i = 0; i < values.Length; i++)
-            {
-                command.Parameters.AddWithValue("$p" + i, values[i]);
-            }
-            var rows = new List<object[]>();
-            using var reader = command.ExecuteReader();
-            while (reader.Read())
-            {
-                var row = new object[reader.FieldCount];
-                reader.GetValues(row);
-                rows.Add(row);
-            }
-            return rows;
-        }
-
         // A route from KSEA over the SEA VOR to KPDX, as the simulator saves it.
         internal const string Route = "<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n<SimBase.Document Type=\"AceXML\" version=\"1,0\"><FlightPlan.FlightPlan>"
             + "<Title>KSEA to KPDX</Title><DepartureID>KSEA</DepartureID><DestinationID>KPDX</DestinationID><Descr>t459 route</Descr>"
@@ -48,7 +25,7 @@ namespace CalroTra.Tests
         // Three airports named t459: XQAA where the stand-in aircraft stands, XQBB one degree north, EGQC at London.
         private void InsertAirports()
         {
-            Sql(server, "INSERT INTO airports (icao, name, elevation, latitude, longitude) VALUES ('XQAA', 't459 Alpha', 100, 47.449, -122.309), "
+            server.Sql("INSERT INTO airports (icao, name, elevation, latitude, longitude) VALUES ('XQAA', 't459 Alpha', 100, 47.449, -122.309), "
                 + "('XQBB', 't459 Bravo', 300, 48.449, -122.309), ('EGQC', 't459 Charlie', 200, 51.47, -0.45)");
         }
 
@@ -86,7 +63,7 @@ namespace CalroTra.Tests
             }
             finally
             {
-                Sql(server, "DELETE FROM airports WHERE name LIKE 't459 %'");
+                server.Sql("DELETE FROM airports WHERE name LIKE 't459 %'");
             }
         }
 
@@ -108,7 +85,7 @@ namespace CalroTra.Tests
             }
             finally
             {
-                Sql(server, "DELETE FROM airports WHERE name LIKE 't459 %'");
+                server.Sql("DELETE FROM airports WHERE name LIKE 't459 %'");
             }
         }
 
@@ -148,7 +125,7 @@ namespace CalroTra.Tests
             }
             finally
             {
-                Sql(server, "DELETE FROM fpl WHERE filename LIKE '%t459%'");
+                server.Sql("DELETE FROM fpl WHERE filename LIKE '%t459%'");
                 Directory.Delete(folder, true);
             }
         }
@@ -156,13 +133,13 @@ namespace CalroTra.Tests
         [Fact]
         public async Task UpdateAndDeleteChangeOnlyTheirRow()
         {
-            var a = (long)Sql(server, "INSERT INTO fpl (filename) VALUES ('t459a.pln') RETURNING Id")[0][0];
-            var b = (long)Sql(server, "INSERT INTO fpl (filename) VALUES ('t459b.pln') RETURNING Id")[0][0];
+            var a = (long)server.Sql("INSERT INTO fpl (filename) VALUES ('t459a.pln') RETURNING Id")[0][0];
+            var b = (long)server.Sql("INSERT INTO fpl (filename) VALUES ('t459b.pln') RETURNING Id")[0][0];
             try
             {
                 var update = await server.Http.PutAsync("/Fpl/UpdateFpl", new FormUrlEncodedContent(new Dictionary<string, string> { ["key"] = a.ToString(), ["values"] = "{\"Notes\":\"t459 note\"}" }));
                 Assert.Equal(HttpStatusCode.OK, update.StatusCode);
-                Assert.Equal(new object[] { "t459 note", DBNull.Value }, Sql(server, "SELECT notes FROM fpl WHERE Id IN ($p0, $p1) ORDER BY Id", a, b).Select(r => r[0]));
+                Assert.Equal(new object[] { "t459 note", DBNull.Value }, server.Sql("SELECT notes FROM fpl WHERE Id IN ($p0, $p1) ORDER BY Id", a, b).Select(r => r[0]));
                 var delete = new HttpRequestMessage(HttpMethod.Delete, "/Fpl/DeleteFpl") { Content = new FormUrlEncodedContent(new Dictionary<string, string> { ["key"] = a.ToString() }) };
                 Assert.True((await server.Http.SendAsync(delete)).IsSuccessStatusCode);
                 var filter = Uri.EscapeDataString("[\"Filename\",\"startswith\",\"t459\"]");
@@ -171,7 +148,7 @@ namespace CalroTra.Tests
             }
             finally
             {
-                Sql(server, "DELETE FROM fpl WHERE filename LIKE 't459%'");
+                server.Sql("DELETE FROM fpl WHERE filename LIKE 't459%'");
             }
         }
     }

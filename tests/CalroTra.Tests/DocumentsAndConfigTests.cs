@@ -181,9 +181,9 @@ namespace CalroTra.Tests
             await server.Http.GetStringAsync("/Data/SetSetting?id=one&group=T459&setting=TEXT");
             await server.Http.PostAsync("/Data/SetSetting", new FormUrlEncodedContent(new Dictionary<string, string> { ["id"] = "two", ["group"] = "T459", ["setting"] = "TEXT" }));
             await server.Http.GetStringAsync("/Data/SetSettingInt?id=42&group=T459&setting=NUMBER");
-            var rows = AirportsAndRoutesTests.Sql(server, "SELECT setting_name, setting_value FROM datasettings WHERE setting_group = $p0 ORDER BY setting_name", "T459");
+            var rows = server.Sql("SELECT setting_name, setting_value FROM datasettings WHERE setting_group = $p0 ORDER BY setting_name", "T459");
             Assert.Equal(new[] { "NUMBER=42", "TEXT=two" }, rows.Select(r => r[0] + "=" + r[1]));
-            AirportsAndRoutesTests.Sql(server, "DELETE FROM datasettings WHERE setting_group = $p0", "T459");
+            server.Sql("DELETE FROM datasettings WHERE setting_group = $p0", "T459");
         }
 
         [Fact]

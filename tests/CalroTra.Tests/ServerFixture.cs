@@ -44,7 +44,7 @@ namespace CalroTra.Tests
             WriteTile(Path.Combine(tiles, "a10g"), 4800, 90, -180, 0, 0, 0, 0);
             WriteTile(Path.Combine(tiles, "e10g"), 6000, 50, -180, 47.0, 48.0, -123.0, -122.0, ElevationMetres);
 
-            LicenseServer = StartLicenseServer();
+            StartLicenseServer();
             server = Start(Path.Combine(Root, "bin", "CalroTra"), "", Root, log);
             Http = new HttpClient(new HttpClientHandler { UseCookies = true, CookieContainer = Cookies }) { BaseAddress = new Uri("http://127.0.0.1:" + Port) };
             WaitFor("Listening on URL", TimeSpan.FromSeconds(60));
@@ -56,32 +56,40 @@ namespace CalroTra.Tests
             }
         }
 
-        // Runs SQL with the values as parameters $0, $1, ... on the program's working database.
-        public void Sql(string sql, params object[] values)
+        // Runs one SQL statement, with the values as parameters $p0, $p1, ..., on the program's database; returns its rows.
+        public List<object[]> Sql(string sql, params object[] values)
         {
-            using (var connection = new Microsoft.Data.Sqlite.SqliteConnection("Data Source=" + Path.Combine(DataFolder, "jalralor.db")))
+            using var connection = new Microsoft.Data.Sqlite.SqliteConnection("Data Source=" + Path.Combine(DataFolder, "jalralor.db") + ";Pooling=False");
+            connection.Open();
+            using var command = connection.CreateCommand();
+            command.CommandText = sql;
+            for (int i = 0; i < values.Length; i++)
             {
-                connection.Open();
-                var command = connection.CreateCommand();
-                command.CommandText = sql;
-                for (int i = 0; i < values.Length; i++)
-                {
-                    command.Parameters.AddWithValue("$" + i, values[i]);
-                }
-                command.ExecuteNonQuery();
+                command.Parameters.AddWithValue("$p" + i, values[i]);
             }
+            var rows = new List<object[]>();
+            using var reader = command.ExecuteReader();
+            while (reader.Read())
+            {
+                var row = new object[reader.FieldCount];
+                reader.GetValues(row);
+                rows.Add(row);
+            }
+            return rows;
         }
 
-        public Process StartLicenseServer()
+        // Starts the licence stand-in and waits until it answers.
+        public void StartLicenseServer()
         {
             var dll = Path.Combine(RepoRoot, "stubs", "LicenseServer", "bin", new DirectoryInfo(ProgramOutput).Parent.Name, "net10.0", "LicenseServer.dll");
-            var process = Start("dotnet", "\"" + dll + "\" " + LicensePort, Root, LicenseLog);
+            LicenseServer = Start("dotnet", "\"" + dll + "\" " + LicensePort, Root, LicenseLog);
+            using var client = new HttpClient();
             var until = DateTime.Now.AddSeconds(30);
-            while (!LicenseLogText.Contains("listening") && DateTime.Now < until)
+            while (true)
             {
-                Thread.Sleep(100);
+                try { client.GetAsync("http://127.0.0.1:" + LicensePort + "/").Wait(); break; }
+                catch when (DateTime.Now < until) { Thread.Sleep(100); }
             }
-            return process;
         }
 
         public string LicenseLogText

@@ -27,12 +27,7 @@ namespace CalroTra.Tests
                 Thread.Sleep(100);
             }
             Assert.Superset(expected.ToHashSet(), categories);
-            // FunctionCall acts only while IsConnected, well after the first values came.
-            Thread.Sleep(3000);
-            await client.Send(new { type = "function", name = "autopilot/heading_selected", action = "up", value = "" });
-            client.WaitFor("autopilot/heading_selected", v => v == "164");
-            await client.Send(new { type = "function", name = "autopilot/heading_selected", action = "down", value = "" });
-            client.WaitFor("autopilot/heading_selected", v => v == "163");
+            await client.AssertConnected();
         }
 
         [Fact]
@@ -41,26 +36,26 @@ namespace CalroTra.Tests
             using var client = await SkyClient.Connect(server);
             client.WaitFor("lights/beacon", v => v == "0");
             // toggle through the toggle event, set through the set event, sync from another function, on and off events
-            await client.Send(new { type = "function", name = "lights/beacon", action = "toggle", value = "" });
+            await client.Function("lights/beacon", "toggle");
             client.WaitFor("lights/beacon", v => v == "1");
-            await client.Send(new { type = "function", name = "lights/beacon", action = "toggle", value = "" });
+            await client.Function("lights/beacon", "toggle");
             client.WaitFor("lights/beacon", v => v == "0");
-            await client.Send(new { type = "function", name = "autopilot/altitude_selected", action = "set", value = "5500" });
+            await client.Function("autopilot/altitude_selected", "set", "5500");
             client.WaitFor("autopilot/altitude_selected", v => v == "5500");
-            await client.Send(new { type = "function", name = "autopilot/heading_selected", action = "sync", value = "" });
+            await client.Function("autopilot/heading_selected", "sync");
             client.WaitFor("autopilot/heading_selected", v => v == client.Values["indicators/heading_mag"]);
-            await client.Send(new { type = "function", name = "autopilot/heading_selected", action = "set", value = "163" });
-            await client.Send(new { type = "function", name = "autopilot/ap", action = "on", value = "" });
+            await client.Function("autopilot/heading_selected", "set", "163");
+            await client.Function("autopilot/ap", "on");
             client.WaitFor("autopilot/ap", v => v == "1");
-            await client.Send(new { type = "function", name = "autopilot/ap", action = "off", value = "" });
+            await client.Function("autopilot/ap", "off");
             client.WaitFor("autopilot/ap", v => v == "0");
         }
 
         [Fact]
         public async Task AFlightPlanIsParsedAndEnrichedFromTheDatabase()
         {
-            server.Sql("INSERT INTO airports (icao, name, latitude, longitude) VALUES ($0, $1, $2, $3)", "KTST", "Test Field", 47.5, -122.25);
-            server.Sql("INSERT INTO earth_nav (rowCode, identifier, name, latitude, longitude) VALUES (11, $0, $1, $2, $3)", "TSTFX", "Test Fix", -12.5, 45.25);
+            server.Sql("INSERT INTO airports (icao, name, latitude, longitude) VALUES ($p0, $p1, $p2, $p3)", "KTST", "Test Field", 47.5, -122.25);
+            server.Sql("INSERT INTO earth_nav (rowCode, identifier, name, latitude, longitude) VALUES (11, $p0, $p1, $p2, $p3)", "TSTFX", "Test Fix", -12.5, 45.25);
             var folder = Path.Combine(server.DataFolder, "plans");
             await server.Http.GetStringAsync("/Data/DocumentContent?path=plans&command=GetDirContents&arguments=" + Uri.EscapeDataString("{\"pathInfo\":[]}"));
             File.WriteAllText(Path.Combine(folder, "test.pln"), "<?xml version=\"1.0\"?><SimBase.Document><FlightPlan.FlightPlan>" +
@@ -131,16 +126,16 @@ namespace CalroTra.Tests
         {
             using var client = await SkyClient.Connect(server);
             client.WaitFor("autopilot/navsrc1", v => v == "1");
-            await client.Send(new { type = "function", name = "indicators/obs", action = "set", value = "90" });
+            await client.Function("indicators/obs", "set", "90");
             client.WaitFor("indicators/obs1", v => v == "90");
             // The sync sets the OBS to its radial (the stand-in's radial error is 0), through FunctionCall.
             await SyncAndWaitForSet(client, "indicators/obs1");
 
-            await client.Send(new { type = "function", name = "autopilot/navsrc1", action = "set", value = "2" });
+            await client.Function("autopilot/navsrc1", "set", "2");
             client.WaitFor("autopilot/navsrc1", v => v == "2");
             Thread.Sleep(200);
             await SyncAndWaitForSet(client, "indicators/obs2");
-            await client.Send(new { type = "function", name = "autopilot/navsrc1", action = "set", value = "1" });
+            await client.Function("autopilot/navsrc1", "set", "1");
             client.WaitFor("autopilot/navsrc1", v => v == "1");
         }
 
@@ -148,7 +143,7 @@ namespace CalroTra.Tests
         private async Task SyncAndWaitForSet(SkyClient client, string obs)
         {
             var mark = "\"sync\",\"value\":\"" + obs + "\"";
-            await client.Send(new { type = "function", name = "indicators/obs", action = "sync", value = obs });
+            await client.Function("indicators/obs", "sync", obs);
             var log = server.WaitFor(mark, TimeSpan.FromSeconds(30));
             var until = DateTime.Now.AddSeconds(30);
             while (!log.Substring(log.IndexOf(mark)).Contains("FunctionCall " + obs + " set") && DateTime.Now < until)

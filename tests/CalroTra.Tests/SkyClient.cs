@@ -58,6 +58,22 @@ namespace CalroTra.Tests
             return socket.SendAsync(bytes, WebSocketMessageType.Text, true, CancellationToken.None);
         }
 
+        public Task Function(string name, string action, string value = "")
+        {
+            return Send(new { type = "function", name, action, value });
+        }
+
+        // FunctionCall acts only while the program is connected to the simulator, well after the first values came:
+        // the heading bug steps up and back.
+        public async Task AssertConnected()
+        {
+            Thread.Sleep(3000);
+            await Function("autopilot/heading_selected", "up");
+            WaitFor("autopilot/heading_selected", v => v == "164");
+            await Function("autopilot/heading_selected", "down");
+            WaitFor("autopilot/heading_selected", v => v == "163");
+        }
+
         // Waits until the function's latest value passes the check; returns that value.
         public string WaitFor(string function, Func<string, bool> check, int seconds = 10)
         {

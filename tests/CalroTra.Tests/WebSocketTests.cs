@@ -22,7 +22,7 @@ namespace CalroTra.Tests
             Assert.True(first > 100, "all functions are sent on connect: " + first);
             Assert.True(client.Received.Count(m => m.Contains("\"Function\":\"aircraft/title\"")) == 1);
 
-            await client.Send(new { type = "function", name = "autopilot/altitude_selected", action = "set", value = "4500" });
+            await client.Function("autopilot/altitude_selected", "set", "4500");
             client.WaitFor("autopilot/altitude_selected", v => v == "4500", 2);
             Assert.True(client.Received.Count - first < 20, "only changes follow");
         }
@@ -44,10 +44,10 @@ namespace CalroTra.Tests
             // With no session cookie the socket makes its own session.
             using var client = await SkyClient.Connect(server, withSession: false);
             client.WaitFor("knob/active_function", v => v != null);
-            await client.Send(new { type = "function", name = "knob/active_function", action = "set", value = "autopilot/heading_selected" });
+            await client.Function("knob/active_function", "set", "autopilot/heading_selected");
             client.WaitFor("knob/active_function", v => v == "autopilot/heading_selected");
             Assert.Matches("^[0-9a-f]{32}$", client.WaitFor("knob/session_id", v => v != ""));
-            await client.Send(new { type = "function", name = "knob/active_function", action = "set", value = "" });
+            await client.Function("knob/active_function", "set");
             client.WaitFor("knob/active_function", v => v == "");
         }
 
@@ -93,12 +93,7 @@ namespace CalroTra.Tests
             Thread.Sleep(500);
             using var again = await SkyClient.Connect(server);
             again.WaitFor("aircraft/title", v => v == "Cessna Skyhawk Stand-in");
-            // Connected again: FunctionCall acts.
-            Thread.Sleep(3000);
-            await again.Send(new { type = "function", name = "autopilot/heading_selected", action = "up", value = "" });
-            again.WaitFor("autopilot/heading_selected", v => v == "164");
-            await again.Send(new { type = "function", name = "autopilot/heading_selected", action = "down", value = "" });
-            again.WaitFor("autopilot/heading_selected", v => v == "163");
+            await again.AssertConnected();
         }
     }
 }

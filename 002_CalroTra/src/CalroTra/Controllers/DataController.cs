@@ -104,14 +104,14 @@ namespace CalroTra.Controllers {
         public JsonResult GetElevationData(int id = 0, int t_distance = 50, float t_resolution = 0.2F) {
             float[] ed = new float[0];
             try {
-                if(SkyConnect.staticSkyInterface.skyInterface.IsConnected) {
+                if(SkyConnect.staticSkyInterface.skyInterface.IsConnected && SkScConfig.isEGPWSActive) {
                     int dp = (int)(t_distance / t_resolution);
-                    ed = new float[dp];
                     var plat = SkyConnect.staticSkyInterface.skyInterface.skyFunctions.Values.Where(f => f.Function == "position/latitude").FirstOrDefault();
                     var plng = SkyConnect.staticSkyInterface.skyInterface.skyFunctions.Values.Where(f => f.Function == "position/longitude").FirstOrDefault();
                     var pheading = SkyConnect.staticSkyInterface.skyInterface.skyFunctions.Values.Where(f => f.Function == "indicators/heading").FirstOrDefault();
 
                     if(plat != null && plng != null && pheading != null) {
+                        ed = new float[dp];
                         float lat = Convert.ToSingle(Convert.ToDouble(plat.DataDef.DataValue));
                         float lng = Convert.ToSingle(Convert.ToDouble(plng.DataDef.DataValue));
                         float heading = Convert.ToSingle(Convert.ToDouble(pheading.DataDef.DataValue));
