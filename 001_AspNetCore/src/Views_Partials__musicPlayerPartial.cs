@@ -308,8 +308,7 @@ namespace AspNetCore
             // lookup searches the select box's current items, so it finds the saved name only if
             // they have loaded within the 500 ms delay. The whole item is set as the value, which
             // fires selectBox_valueChanged while music_loading is still true. That stores the name
-            // without starting playback. music_loading is cleared only when a saved station
-            // exists.
+            // without starting playback. music_loading is cleared then, saved station or not.
             WriteLiteral(@"
 <script>
     $(document).ready(function () {
@@ -326,9 +325,9 @@ namespace AspNetCore
                 console.log(""selitem"", selitem);
 
                 $(""#musicStation"").dxSelectBox(""instance"").option(""value"", selitem);
-
-                music_loading = false;
             }
+
+            music_loading = false;
 
         }, 500);
 
