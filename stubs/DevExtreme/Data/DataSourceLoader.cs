@@ -80,21 +80,10 @@ namespace DevExtreme.AspNet.Data
             return result;
         }
 
+        // The views ask for count summaries only.
         private static object Summary(List<object> items, string selector, string summaryType)
         {
-            if (string.Equals(summaryType, "count", StringComparison.OrdinalIgnoreCase))
-            {
-                return items.Count;
-            }
-            var values = items.Select(o => GetValue(o, selector)).Where(v => v != null).ToList();
-            switch (summaryType?.ToLowerInvariant())
-            {
-                case "sum": return values.Sum(v => Convert.ToDouble(v, CultureInfo.InvariantCulture));
-                case "avg": return values.Count == 0 ? null : values.Average(v => Convert.ToDouble(v, CultureInfo.InvariantCulture));
-                case "min": return values.OrderBy(v => v, Comparer<object>.Create(CompareValues)).FirstOrDefault();
-                case "max": return values.OrderBy(v => v, Comparer<object>.Create(CompareValues)).LastOrDefault();
-            }
-            return null;
+            return string.Equals(summaryType, "count", StringComparison.OrdinalIgnoreCase) ? items.Count : (object)null;
         }
 
         // Filter arrays: [selector, op, value], [selector, value] (op "="), ["!", expr], [expr, "and"|"or", expr, ...]
