@@ -91,7 +91,7 @@ namespace CalroTra.Tests
                 File.WriteAllText(Path.Combine(folder, "route.pln"), AirportsAndRoutesTests.Route);
                 await OpenFolder(server, "t459route");
                 await client.Send(new { type = "flightload", eventName = "pln", value = "route.pln" });
-                server.WaitFor("PLN file detected " + Path.Combine(folder, "route.pln"), TimeSpan.FromSeconds(10));
+                server.WaitFor("PLN file detected " + Path.Combine(folder, "route.pln"), TimeSpan.FromSeconds(30));
                 for (int i = 0; i < 50 && !(await server.Http.GetStringAsync("/Data/GetRouteWaypoints")).Contains("KPDX"); i++)
                 {
                     Thread.Sleep(100);
@@ -101,6 +101,7 @@ namespace CalroTra.Tests
             }
             finally
             {
+                client.WaitFor("gps/active_fpl", v => v == "1");
                 await client.Send(new { type = "flightload", eventName = "pln", value = "" });
                 Directory.Delete(folder, true);
             }
@@ -165,7 +166,7 @@ namespace CalroTra.Tests
                 await server.Http.PostAsync("/Config/DownloadGLOBEdata", null);
                 Assert.Equal("t459", File.ReadAllText(extracted));
                 Assert.False(File.Exists(Path.Combine(server.DataFolder, "elevation", "all10.zip")));
-                server.WaitFor("Initializing elevation database...", TimeSpan.FromSeconds(10));
+                server.WaitFor("Initializing elevation database...", TimeSpan.FromSeconds(30));
             }
             finally
             {

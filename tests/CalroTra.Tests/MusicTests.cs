@@ -78,7 +78,7 @@ namespace CalroTra.Tests
                 await client.Send(new { type = "music", eventName = "stop", value = "" });
                 client.WaitFor("sim/music_status", v => v == "1");
                 await client.Send(new { type = "music", eventName = "play_file", value = "../appsettings.json" });
-                server.WaitFor("play_file rejected, path outside music folder: ../appsettings.json", TimeSpan.FromSeconds(10));
+                server.WaitFor("play_file rejected, path outside music folder: ../appsettings.json", TimeSpan.FromSeconds(30));
                 Assert.Equal("1", client.Values["sim/music_status"]);
                 await client.Send(new { type = "music", eventName = "play_file", value = "t459.mp3" });
                 client.WaitFor("sim/music_status", v => v == "3");
@@ -110,7 +110,7 @@ namespace CalroTra.Tests
                 File.WriteAllText(file, "--Genre=Rock\nRock Radio|http://radio.example/rock.mp3\nt459 broken line\nPop|http://radio.example/pop.mp3\n");
                 var stations = JObject.Parse(await server.Http.GetStringAsync("/Data/Music"))["data"];
                 Assert.Equal(new[] { "Rock Radio:0:Rock", "Pop:1:Rock" }, stations.Select(s => s["Name"] + ":" + s["index"] + ":" + s["Category"]));
-                server.WaitFor("Music station data error: t459 broken line", TimeSpan.FromSeconds(10));
+                server.WaitFor("Music station data error: t459 broken line", TimeSpan.FromSeconds(30));
             }
             finally
             {

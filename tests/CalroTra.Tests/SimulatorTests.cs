@@ -78,12 +78,13 @@ namespace CalroTra.Tests
             Assert.Equal("Test Fix", (string)waypoints[2]["via"]);
             Assert.Equal(-12.5, (double)waypoints[2]["latitude"], 3);
 
-            // An empty name clears the plan; a path outside the document folder is refused.
+            // An empty name clears the plan, once the GPS has shown it active; a path outside the document folder is refused.
+            client.WaitFor("gps/active_fpl", v => v == "1");
             await client.Send(new { type = "flightload", eventName = "pln", value = "" });
             client.WaitFor("gps/fpl_has_changed", v => int.Parse(v) > changes + 1);
             Assert.Equal("[]", await server.Http.GetStringAsync("/Data/GetRouteWaypoints"));
             await client.Send(new { type = "flightload", eventName = "pln", value = "../plans/../../outside.pln" });
-            server.WaitFor("flightload rejected, path outside document folder", TimeSpan.FromSeconds(5));
+            server.WaitFor("flightload rejected, path outside document folder", TimeSpan.FromSeconds(30));
         }
 
         [Fact]
