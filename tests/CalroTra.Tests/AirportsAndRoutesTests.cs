@@ -1,4 +1,6 @@
+using System.Diagnostics;
 using System.Net;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace CalroTra.Tests
@@ -40,10 +42,8 @@ namespace CalroTra.Tests
         public async Task AirportPagesRenderGridFormAndTabs(string url)
         {
             var html = await server.Http.GetStringAsync(url);
-            foreach (var widget in new[] { "airportsGrid\").dxDataGrid", "routeFormAirport\").dxForm", "airportTabs\").dxTabPanel", "RunwayGrid\").dxDataGrid", "VorGrid\").dxDataGrid", "IlsGrid\").dxDataGrid" })
-            {
-                Assert.Contains("$(\"#" + widget, html);
-            }
+            var expected = new[] { "airportsGrid.dxDataGrid", "routeFormAirport.dxForm", "airportTabs.dxTabPanel", "RadioGrid.dxDataGrid", "RunwayGrid.dxDataGrid", "VorGrid.dxDataGrid", "IlsGrid.dxDataGrid" };
+            Assert.Subset(ServerFixture.Widgets(html), expected.ToHashSet());
             Assert.Contains("/Data/GetAirportList", html);
         }
 
@@ -82,6 +82,29 @@ namespace CalroTra.Tests
                 var query = "[[\"Name\",\"startswith\",\"t459\"],\"and\"," + filter + "]";
                 var data = (await AirportList("filter=" + Uri.EscapeDataString(query) + "&sort=" + Uri.EscapeDataString("[{\"selector\":\"Icao\"}]")))["data"];
                 Assert.Equal(icaos, string.Join(",", data.Select(a => (string)a["Icao"])));
+            }
+            finally
+            {
+                server.Sql("DELETE FROM airports WHERE name LIKE 't459 %'");
+            }
+        }
+
+        [Fact]
+        public async Task TheFrequenciesTabListsTheFrequenciesOfTheSelectedAirport()
+        {
+            server.Sql("INSERT INTO airports (icao, name, frequencies) VALUES ('XQFR', 't459 Radio', $p0), ('XQNF', 't459 Silent', NULL)", "[{\"Item1\":11990,\"Item2\":\"TWR\"}]");
+            try
+            {
+                var rows = (await AirportList("filter=" + Uri.EscapeDataString("[\"Name\",\"startswith\",\"t459\"]") + "&sort=" + Uri.EscapeDataString("[{\"selector\":\"Icao\"}]")))["data"];
+                // site.js in node, each grid reduced to the data it is given, filled from each airport row as the list sends it.
+                var script = "var grids = {}; var $ = s => typeof s == 'function' ? [] : [s];"
+                    + "var DevExpress = { ui: new Proxy({}, { get: () => ({ getInstance: id => ({ option: (o, v) => grids[id] = v }) }) }) };"
+                    + await server.Http.GetStringAsync("/js/site.js")
+                    + string.Concat(rows.Select(r => ";try2PopulateGrids({ airport: " + r.ToString(Formatting.None) + " }); console.log(grids['#RadioGrid'].map(f => f.Item2 + ' ' + checkFrequencySize(f)).join());"));
+                var node = Process.Start(new ProcessStartInfo("node") { RedirectStandardInput = true, RedirectStandardOutput = true });
+                node.StandardInput.Write(script);
+                node.StandardInput.Close();
+                Assert.Equal("TWR 119.90\n\n", node.StandardOutput.ReadToEnd());
             }
             finally
             {

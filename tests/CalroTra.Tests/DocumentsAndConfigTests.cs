@@ -1,5 +1,6 @@
 using System.IO.Compression;
 using System.Net;
+using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 
 namespace CalroTra.Tests
@@ -30,7 +31,7 @@ namespace CalroTra.Tests
         public async Task DocumentViewerListsTheAllowedFilesOfItsFolder()
         {
             var html = await server.Http.GetStringAsync("/PFD/GetDocumentPartial?path=t459docs");
-            Assert.Contains("$(\"#FileManager\").dxFileManager", html);
+            Assert.Contains("DocumentManager.dxFileManager", ServerFixture.Widgets(html));
             Assert.Contains("DocumentContent", html);
             Assert.Contains("path=t459docs", html);
             var folder = Path.Combine(server.DataFolder, "t459docs");
@@ -60,17 +61,26 @@ namespace CalroTra.Tests
         }
 
         [Fact]
-        public async Task SelectDocumentCopiesTheFileIntoDocsAndRefusesANameOutside()
+        public async Task SelectDocumentCopiesTheFileIntoDocsForThePdfViewerAndRefusesANameOutside()
         {
             var folder = Path.Combine(server.DataFolder, "t459sel");
             Directory.CreateDirectory(Path.Combine(folder, "sub"));
             try
             {
                 File.WriteAllText(Path.Combine(folder, "sub", "a.pdf"), "t459 pdf");
+                var viewer = Regex.Match(await server.Http.GetStringAsync("/PFD/GetDocumentPartial?path=t459sel"), "\"(/pdf.js/[^\"]+/docs/)\"").Groups[1].Value;
                 await OpenFolder(server, "t459sel");
                 var name = await server.Http.GetStringAsync("/Data/SelectDocument?filename=sub%7Ca.pdf");
                 Assert.EndsWith(".pdf", name);
-                Assert.Equal("t459 pdf", File.ReadAllText(Path.Combine(server.Root, "wwwroot", "docs", name)));
+                Assert.Equal("t459 pdf", await server.Http.GetStringAsync("/docs/" + name));
+                // The viewer that the document viewer's frame opens, and the files of ../build/ that it loads.
+                Assert.Contains("<script src=\"pdf.viewer.js\">", await server.Http.GetStringAsync(viewer + name));
+                var builds = Regex.Matches(await server.Http.GetStringAsync("/pdf.js/web/pdf.viewer.js"), @"\.\./build/[\w.]+\.js").Select(m => m.Value).ToList();
+                Assert.NotEmpty(builds);
+                foreach (var build in builds)
+                {
+                    Assert.Equal(HttpStatusCode.OK, (await server.Http.GetAsync("/pdf.js/web/" + build)).StatusCode);
+                }
                 Assert.Equal("", await server.Http.GetStringAsync("/Data/SelectDocument?filename=..%7C..%7Cappsettings.json"));
             }
             finally
@@ -110,7 +120,7 @@ namespace CalroTra.Tests
         [Fact]
         public async Task ConfigPageListsTheBackupThatPerformBackupMakes()
         {
-            Assert.Contains("$(\"#BackupManager\").dxFileManager", await server.Http.GetStringAsync("/Config/Index"));
+            Assert.Contains("BackupManager.dxFileManager", ServerFixture.Widgets(await server.Http.GetStringAsync("/Config/Index")));
             var before = Directory.GetDirectories(server.Root, "data_*");
             await server.Http.PostAsync("/Config/PerformBackup", null);
             var backup = Directory.GetDirectories(server.Root, "data_*").Except(before).Single();

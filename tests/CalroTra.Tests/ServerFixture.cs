@@ -1,6 +1,7 @@
 using System.Diagnostics;
 using System.Net;
 using System.Net.Http;
+using System.Text.RegularExpressions;
 
 namespace CalroTra.Tests
 {
@@ -150,6 +151,15 @@ namespace CalroTra.Tests
             try { server.Kill(true); server.WaitForExit(10000); } catch { }
             try { LicenseServer.Kill(true); } catch { }
             try { Directory.Delete(Root, true); } catch { }
+        }
+
+        // The widgets that the DevExtreme builders rendered into a page, as "id.widget": the widget's div followed by the
+        // script that creates it, in the page or in a (JSON-escaped) template at any depth.
+        public static HashSet<string> Widgets(string html)
+        {
+            html = Regex.Replace(html, @"\\+u([0-9A-Fa-f]{4})", m => ((char)Convert.ToInt32(m.Groups[1].Value, 16)).ToString());
+            return Regex.Matches(html, @"<div id=""(\w+)""></div>(?:<% DevExpress\.aspnet\.createComponent\(""(\w+)""|<script>jQuery\(function \(\$\) \{ DevExpress\.aspnet\.setTemplateEngine\(\); \$\(""#\w+""\)\.(\w+)\()")
+                .Select(m => m.Groups[1].Value + "." + m.Groups[2].Value + m.Groups[3].Value).ToHashSet();
         }
 
         public static void CopyFolder(string source, string target)

@@ -56,11 +56,14 @@ namespace CalroTra.Tests
         {
             server.Sql("INSERT INTO airports (icao, name, latitude, longitude) VALUES ($p0, $p1, $p2, $p3)", "KTST", "Test Field", 47.5, -122.25);
             server.Sql("INSERT INTO earth_nav (rowCode, identifier, name, latitude, longitude) VALUES (11, $p0, $p1, $p2, $p3)", "TSTFX", "Test Fix", -12.5, 45.25);
+            // The SEA VOR lies at its waypoint; the only TSTVR row lies far from its waypoint, so that one gets no name.
+            server.Sql("INSERT INTO earth_nav (rowCode, identifier, name, latitude, longitude) VALUES (3, 'SEA', 'SEATTLE VORTAC', 47.4353, -122.3094), (3, 'TSTVR', 'Far VOR', 40, -100)");
             var folder = Path.Combine(server.DataFolder, "plans");
             await server.Http.GetStringAsync("/Data/DocumentContent?path=plans&command=GetDirContents&arguments=" + Uri.EscapeDataString("{\"pathInfo\":[]}"));
             File.WriteAllText(Path.Combine(folder, "test.pln"), "<?xml version=\"1.0\"?><SimBase.Document><FlightPlan.FlightPlan>" +
                 "<ATCWaypoint id=\"KTST\"><ATCWaypointType>Airport</ATCWaypointType><WorldPosition>N47° 30' 0.00\",W122° 15' 0.00\",+000433.00</WorldPosition></ATCWaypoint>" +
                 "<ATCWaypoint id=\"SEA\"><ATCWaypointType>VOR</ATCWaypointType><WorldPosition>N47° 26' 7.00\",W122° 18' 34.00\",+000000.00</WorldPosition></ATCWaypoint>" +
+                "<ATCWaypoint id=\"TSTVR\"><ATCWaypointType>VOR</ATCWaypointType><WorldPosition>N47° 30' 0.00\",W122° 0' 0.00\",+000000.00</WorldPosition></ATCWaypoint>" +
                 "<ATCWaypoint id=\"TSTFX\"><ATCWaypointType>Intersection</ATCWaypointType><WorldPosition>S12° 30' 0.00\",E45° 15' 0.00\",+000000.00</WorldPosition></ATCWaypoint>" +
                 "</FlightPlan.FlightPlan></SimBase.Document>");
 
@@ -70,13 +73,15 @@ namespace CalroTra.Tests
             client.WaitFor("gps/fpl_has_changed", v => int.Parse(v) > changes);
 
             var waypoints = JArray.Parse(await server.Http.GetStringAsync("/Data/GetRouteWaypoints"));
-            Assert.Equal(3, waypoints.Count);
+            Assert.Equal(4, waypoints.Count);
             Assert.Equal("Test Field", (string)waypoints[0]["via"]);
             Assert.Equal("KTST", (string)waypoints[0]["metadata"]["airport"]["Icao"]);
             Assert.Equal(47.5, (double)waypoints[0]["latitude"], 3);
             Assert.Equal(-122.25, (double)waypoints[0]["longitude"], 3);
-            Assert.Equal("Test Fix", (string)waypoints[2]["via"]);
-            Assert.Equal(-12.5, (double)waypoints[2]["latitude"], 3);
+            Assert.Equal("SEATTLE VORTAC", (string)waypoints[1]["via"]);
+            Assert.Null((string)waypoints[2]["via"]);
+            Assert.Equal("Test Fix", (string)waypoints[3]["via"]);
+            Assert.Equal(-12.5, (double)waypoints[3]["latitude"], 3);
 
             // An empty name clears the plan, once the GPS has shown it active; a path outside the document folder is refused.
             client.WaitFor("gps/active_fpl", v => v == "1");

@@ -1,3 +1,6 @@
+using System.Net;
+using System.Text.RegularExpressions;
+
 namespace CalroTra.Tests
 {
     // Issue 2: the start, the home page and the error pages.
@@ -40,6 +43,18 @@ namespace CalroTra.Tests
             Assert.Contains("LICENSE FILE NOT FOUND", html);
             Assert.Contains("href=\"/PFD/Index/PFD\"", html);
             Assert.Contains("href=\"/PFD/Index/MFD\"", html);
+        }
+
+        [Fact]
+        public async Task ThePfdPageFindsEveryFileItNames()
+        {
+            var html = await server.Http.GetStringAsync("/PFD/Index/PFD");
+            var files = Regex.Matches(html, "(?:src|href)=\"(/[^\"]+)\"").Select(m => m.Groups[1].Value).ToList();
+            Assert.Contains("/js/flot421/curvedLines.js", files);
+            foreach (var file in files)
+            {
+                Assert.True((await server.Http.GetAsync(file)).StatusCode == HttpStatusCode.OK, file);
+            }
         }
 
         [Theory]

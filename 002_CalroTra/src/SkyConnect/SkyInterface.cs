@@ -1279,12 +1279,8 @@ namespace SkyConnect
                         break;
                     // VOR
                     case 3:
-
-                        break;
                     // NDB
                     case 2:
-                        
-                        break;
                     // FIXES
                     case 11:
 

@@ -10,7 +10,8 @@ namespace CalroTra.Controllers
 {
     public static class ControllerExtensions
     {
-        // Renders a view, without its layout, into a string; the PFD page inserts it as a partial.
+        // Renders a view, without its layout, into a string; the PFDController.Get*Partial actions return it as a fragment
+        // to whatever page asks for it.
         public static async Task<string> RenderViewToStringAsync<TModel>(this Controller controller, string viewPath, TModel model)
         {
             var viewEngine = controller.HttpContext.RequestServices.GetRequiredService<ICompositeViewEngine>();

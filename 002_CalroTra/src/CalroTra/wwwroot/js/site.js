@@ -74,7 +74,7 @@ function softkey_menu_FPL() {
     $("#softkey_panel").load("/PFD/GetRoutePartial");
 }
 
-// The airport detail tabs: the airport's form, runways, ILS and VORs, taken from the loaded route when it holds the
+// The airport detail tabs: the airport's form, frequencies, runways, ILS and VORs, taken from the loaded route when it holds the
 // airport (GetWaypointData's metadata), else the airport's row alone.
 function showAirport(icao) {
     $.getJSON("/Data/GetRouteWaypoints", function (waypoints) {
@@ -91,6 +91,7 @@ function try2PopulateGrids(data) {
     };
     if (data) {
         fill("#routeFormAirport", "dxForm", "formData", data.airport);
+        fill("#RadioGrid", "dxDataGrid", "dataSource", JSON.parse((data.airport && data.airport.Frequencies) || "[]"));
         fill("#RunwayGrid", "dxDataGrid", "dataSource", data.runways);
         fill("#IlsGrid", "dxDataGrid", "dataSource", data.ils);
         fill("#VorGrid", "dxDataGrid", "dataSource", data.vordme);
