@@ -1287,7 +1287,7 @@ namespace SkyConnect
                         using ( aviatorContext c = new aviatorContext() )
                         {
                             // Uses squared distance in degrees below 0.1, about 0.316 degrees
-                            // straight-line. This ensures a fix is matched only near the plan's
+                            // straight-line. This ensures a navaid or fix is matched only near the plan's
                             // own coordinates when identifiers repeat worldwide.
                             string sqlFix = "SELECT ((latitude - {0})*(latitude - {0})) + ((longitude - {1})*(longitude - {1})) " +
                                 "as distance, * FROM earth_nav where identifier = {2} and distance < 0.1 order by distance limit 1";

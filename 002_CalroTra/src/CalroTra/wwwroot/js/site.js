@@ -74,8 +74,8 @@ function softkey_menu_FPL() {
     $("#softkey_panel").load("/PFD/GetRoutePartial");
 }
 
-// The airport detail tabs: the airport's form, frequencies, runways, ILS and VORs, taken from the loaded route when it holds the
-// airport (GetWaypointData's metadata), else the airport's row alone.
+// The airport detail tabs: the airport's form, frequencies, runways, ILS and VORs, taken from the loaded route when it
+// holds the airport (GetWaypointData's metadata), else the airport's row alone.
 function showAirport(icao) {
     $.getJSON("/Data/GetRouteWaypoints", function (waypoints) {
         var waypoint = (waypoints || []).find(w => w.identifier == icao && w.metadata);
