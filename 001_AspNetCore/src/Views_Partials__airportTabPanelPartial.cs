@@ -214,6 +214,7 @@ namespace AspNetCore
     function onFocusedAirportChanged(e) {
         if (e.row.data) {
             last_selected_airport = e.row.data.Icao;
+            last_selected_data = e.row.data;
             //console.log(e.row);
             //$(""#airportTabs"").dxTabPanel(""instance"").option(""selectedIndex"", 1);
 
@@ -321,9 +322,7 @@ namespace AspNetCore
         setTimeout(function () {
             //map.flyTo(new L.LatLng(data.latitude, data.longitude));
             map.setView([");
-            // The map centres on last_selected_data, which only the click and double-click
-            // handlers set; focus changes update last_selected_airport alone. Before any click the
-            // object is undefined, so the callback throws and the view stays put.
+            // The map centres on last_selected_data, the airport last clicked or focused.
             WriteLiteral("last_selected_data.Latitude, last_selected_data .Longitude");
             // Zoom 12 is applied 100 ms after the carousel and map containers have been moved, so
             // the map is sized in its new place first.

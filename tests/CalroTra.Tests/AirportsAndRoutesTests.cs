@@ -1,4 +1,3 @@
-using System.Diagnostics;
 using System.Net;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -101,10 +100,7 @@ namespace CalroTra.Tests
                     + "var DevExpress = { ui: new Proxy({}, { get: () => ({ getInstance: id => ({ option: (o, v) => grids[id] = v }) }) }) };"
                     + await server.Http.GetStringAsync("/js/site.js")
                     + string.Concat(rows.Select(r => ";try2PopulateGrids({ airport: " + r.ToString(Formatting.None) + " }); console.log(grids['#RadioGrid'].map(f => f.Item2 + ' ' + checkFrequencySize(f)).join());"));
-                var node = Process.Start(new ProcessStartInfo("node") { RedirectStandardInput = true, RedirectStandardOutput = true });
-                node.StandardInput.Write(script);
-                node.StandardInput.Close();
-                Assert.Equal("TWR 119.90\n\n", node.StandardOutput.ReadToEnd());
+                Assert.Equal("TWR 119.90\n\n", ServerFixture.Node(script));
             }
             finally
             {

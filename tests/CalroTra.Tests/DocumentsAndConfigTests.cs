@@ -136,6 +136,38 @@ namespace CalroTra.Tests
             }
         }
 
+        // The home page backs the data up when the update flag is there. A file that cannot be copied (a link to
+        // nothing) fails the backup: the flag stays, and the next visit, with the file gone, backs up and moves it.
+        [Fact]
+        public async Task AFailedUpdateBackupRunsAgainOnTheNextVisit()
+        {
+            var flag = Path.Combine(server.DataFolder, "update.inf");
+            var link = Path.Combine(server.DataFolder, "t459.lnk");
+            var before = Directory.GetDirectories(server.Root, "data_*");
+            File.WriteAllText(flag, "t459 update");
+            File.CreateSymbolicLink(link, Path.Combine(server.Root, "t459missing"));
+            try
+            {
+                await server.Http.GetStringAsync("/");
+                Assert.True(File.Exists(flag));
+                File.Delete(link);
+                await server.Http.GetStringAsync("/");
+                Assert.False(File.Exists(flag));
+                Assert.True(File.Exists(Path.Combine(server.DataFolder, "updated.bak")));
+            }
+            finally
+            {
+                File.Delete(link);
+                File.Delete(flag);
+                File.Delete(Path.Combine(server.DataFolder, "updated.inf"));
+                File.Delete(Path.Combine(server.DataFolder, "updated.bak"));
+                foreach (var backup in Directory.GetDirectories(server.Root, "data_*").Except(before))
+                {
+                    Directory.Delete(backup, true);
+                }
+            }
+        }
+
         [Fact]
         public async Task LicenceBackupIsForcedOverAnOlderBackup()
         {

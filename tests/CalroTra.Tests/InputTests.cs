@@ -134,6 +134,13 @@ namespace CalroTra.Tests
             WaitForHeading(heading + turn);
         }
 
+        // Controller 2 (the OBS) of an interface whose functions are not registered, as while not connected: dropped.
+        [Fact]
+        public void PadObsWithNoFunctionsIsDropped()
+        {
+            new SkyInterface().padEvent("MPD218", 2, 127);
+        }
+
         [Fact]
         public void StartLogsNoKnobLibraryAndNoMidiPortAndRunsOn()
         {

@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -127,6 +128,19 @@ namespace CalroTra.Tests
             Assert.Contains("$(\"#musicPlayerTabs\").dxTabPanel", html);
             Assert.Contains("/Data/Music", html);
             Assert.Contains("MusicContent", html);
+        }
+
+        // The player's ready script in node, with no saved station: after its 500 ms the loading flag is cleared, so
+        // the station that is then picked plays.
+        [Fact]
+        public async Task WithNoSavedStationAPickedStationPlaysOnceThePageHasLoaded()
+        {
+            var html = await server.Http.GetStringAsync("/Music/Index");
+            var ready = Regex.Match(html, @"<script>\s*(\$\(document\)\.ready\(function \(\) \{\s*console\.log\(""volume ready"".*?)</script>", RegexOptions.Singleline).Groups[1].Value;
+            var script = "var music_loading = true; var document = {}; function getPFDSetting(group, name, value) { return value; }"
+                + "var $ = s => ({ ready: f => f(), val: () => {}, dxSelectBox: () => ({ _items: () => [], option: () => {} }) }); console.log = () => {};"
+                + ready + "; setTimeout(() => process.stdout.write(String(music_loading)), 600);";
+            Assert.Equal("false", ServerFixture.Node(script));
         }
 
         [Fact]

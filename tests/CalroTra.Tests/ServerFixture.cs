@@ -162,6 +162,15 @@ namespace CalroTra.Tests
                 .Select(m => m.Groups[1].Value + "." + m.Groups[2].Value + m.Groups[3].Value).ToHashSet();
         }
 
+        // Runs a script in node; returns what it printed.
+        public static string Node(string script)
+        {
+            var node = Process.Start(new ProcessStartInfo("node") { RedirectStandardInput = true, RedirectStandardOutput = true });
+            node.StandardInput.Write(script);
+            node.StandardInput.Close();
+            return node.StandardOutput.ReadToEnd();
+        }
+
         public static void CopyFolder(string source, string target)
         {
             Directory.CreateDirectory(target);

@@ -1,5 +1,8 @@
 using System.Net;
 using System.Text.RegularExpressions;
+using CalroTra.Models;
+using Microsoft.EntityFrameworkCore;
+using Newtonsoft.Json.Linq;
 
 namespace CalroTra.Tests
 {
@@ -54,6 +57,40 @@ namespace CalroTra.Tests
             foreach (var file in files)
             {
                 Assert.True((await server.Http.GetAsync(file)).StatusCode == HttpStatusCode.OK, file);
+            }
+        }
+
+        // What a request threw goes to the log; the client gets the status and a plain message.
+        [Fact]
+        public async Task ARequestThatThrowsAnswersAPlainMessage()
+        {
+            var response = await server.Http.GetAsync("/Data/DocumentContent");
+            Assert.Equal(HttpStatusCode.InternalServerError, response.StatusCode);
+            Assert.Equal("Internal Server Error", (string)JObject.Parse(await response.Content.ReadAsStringAsync())["Message"]);
+            server.WaitFor("[GlobalExceptionHandler  StackTrace]", TimeSpan.FromSeconds(30));
+        }
+
+        // In-process, as the licence tests: the upgrade runs only at the program's start. The fourth step adds a
+        // column that this database already has, so it fails, and the three steps before it stay done.
+        [Fact]
+        public void AFailedUpgradeStepKeepsTheVersionOfTheStepsBeforeIt()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), "calrotra-upgrade-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            try
+            {
+                File.Copy(Path.Combine(ServerFixture.ProjectFolder, "Data", "jalralor_master.db"), Path.Combine(folder, "jalralor.db"));
+                aviatorContext.database_path = Path.Combine(folder, "jalralor.db");
+                using (var ctx = new aviatorContext())
+                {
+                    ctx.Database.ExecuteSqlRaw("ALTER TABLE 'airports' ADD 'HasJetA' INTEGER DEFAULT 0;");
+                }
+                Assert.ThrowsAny<Exception>(() => SkScConfig.UpdateDatabase());
+                Assert.Equal("3", SkScConfig.getSetting("DATABASE", "VERSION"));
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
             }
         }
 

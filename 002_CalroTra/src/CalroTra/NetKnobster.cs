@@ -91,6 +91,7 @@ namespace CalroTra
         {
             if (knobstersExist)
             {
+                _shouldStop = false;
                 mainThread = new Thread(ProcessThread);
                 mainThread.Priority = ThreadPriority.Normal;
                 mainThread.Name = "NetKnobster_Thread";
@@ -141,24 +142,22 @@ namespace CalroTra
                                 SkScLogger.Log("Knobster channel is " + libknobster_get_channel(sknobsterfName), "INFO");
                                 break;
                             case KnobsterEvent.KNOBSTER_EVENT_BUTTON_PRESSED:
-                                // Raising the event with no subscriber throws a
-                                // NullReferenceException and ends this thread.
-                                OnKnobsterEvent(this, 0x85);
+                                OnKnobsterEvent?.Invoke(this, 0x85);
                                 break;
                             case KnobsterEvent.KNOBSTER_EVENT_BUTTON_RELEASED:
-                                OnKnobsterEvent(this, 0x86);
+                                OnKnobsterEvent?.Invoke(this, 0x86);
                                 break;
                             case KnobsterEvent.KNOBSTER_EVENT_DIAL_MINOR_CW:
-                                OnKnobsterEvent(this, 0x80);
+                                OnKnobsterEvent?.Invoke(this, 0x80);
                                 break;
                             case KnobsterEvent.KNOBSTER_EVENT_DIAL_MINOR_CCW:
-                                OnKnobsterEvent(this, 0x81);
+                                OnKnobsterEvent?.Invoke(this, 0x81);
                                 break;
                             case KnobsterEvent.KNOBSTER_EVENT_DIAL_MAJOR_CW:
-                                OnKnobsterEvent(this, 0x82);
+                                OnKnobsterEvent?.Invoke(this, 0x82);
                                 break;
                             case KnobsterEvent.KNOBSTER_EVENT_DIAL_MAJOR_CCW:
-                                OnKnobsterEvent(this, 0x83);
+                                OnKnobsterEvent?.Invoke(this, 0x83);
                                 break;
                             default:
                                 break;

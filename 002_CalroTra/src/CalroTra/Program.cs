@@ -137,9 +137,8 @@ namespace CalroTra
                             {
                                 try
                                 {
-                                    // This default keeps 7667 even when server:port is set to
-                                    // something else.
-                                    string launchUrl = SkScConfig.getString("CalroTra:launchUrl", "http://localhost:7667");
+                                    // By default the page of the port the server listens on.
+                                    string launchUrl = SkScConfig.getString("CalroTra:launchUrl", "http://localhost:" + port);
                                     OpenUrl(launchCmd, launchUrl);
                                     SkScLogger.Log("launchBrowser : " + launchUrl, "INFO");
                                 }

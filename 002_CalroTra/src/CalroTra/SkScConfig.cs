@@ -396,7 +396,7 @@ namespace CalroTra
         public static void LicenseBackup(bool force = false)
         {
             // BACKUP BESIDE THE data_ BACKUPS OF SkScLogger.performBackup
-            string backupFile = Path.Combine(Directory.GetCurrentDirectory(), "license.bck");
+            string backupFile = Path.Combine(SkScLogger.root_directory, "license.bck");
             if (force || !File.Exists(backupFile))
             {
                 File.Copy(Path.Combine(Path.GetDirectoryName(aviatorContext.database_path), "license.txt"), backupFile, true);
@@ -553,6 +553,8 @@ namespace CalroTra
                     ctx.SaveChanges();
                     SkScLogger.Log("Database upgraded to 1");
                     dbv = 1; ops++;
+                    // Saved after each step, so a later step that fails does not run this one again.
+                    setSettingInt("DATABASE", "VERSION", dbv);
                 }
             }
 
@@ -570,6 +572,7 @@ namespace CalroTra
                     ctx.SaveChanges();
                     SkScLogger.Log("Database upgraded to 2");
                     dbv = 2; ops++;
+                    setSettingInt("DATABASE", "VERSION", dbv);
                 }
             }
             // ADDING NEW TABLE FOR FIX EGPWS
@@ -583,6 +586,7 @@ namespace CalroTra
                     ctx.SaveChanges();
                     SkScLogger.Log("Database upgraded to 3");
                     dbv = 3; ops++;
+                    setSettingInt("DATABASE", "VERSION", dbv);
                 }
             }
             // ADDING NEW COLUMNS FOR AIRPORTS
@@ -603,6 +607,7 @@ namespace CalroTra
                     ctx.SaveChanges();
                     SkScLogger.Log("Database upgraded to 4");
                     dbv = 4; ops++;
+                    setSettingInt("DATABASE", "VERSION", dbv);
                 }
             }
 
@@ -786,6 +791,7 @@ namespace CalroTra
                 HttpWebResponse response = (HttpWebResponse)http.GetResponse();
                 if (response.StatusCode == HttpStatusCode.OK)
                 {
+                    response.Close();
                     return true;
                 }
                 response.Close();

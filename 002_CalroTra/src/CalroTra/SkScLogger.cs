@@ -99,9 +99,9 @@ namespace CalroTra
                 {
                     var dbpath = Path.Combine(tmp_directory, "Data", "jalralor_master.db");
                     // Walks up from the executable's folder until one has Data/jalralor_master.db.
-                    // At the drive root GetParent returns null and reading FullName throws. The
-                    // empty catch swallows that, log_path stays null, and the fallback below uses
-                    // the root folder.
+                    // At the drive root GetParent returns null and reading FullName throws; the
+                    // catch goes back to the executable's folder, log_path stays null, and the
+                    // fallback below uses that folder.
                     while (!String.IsNullOrEmpty(dbpath) && !File.Exists(dbpath))
                     {
                         tmp_directory = Directory.GetParent(tmp_directory).FullName;
@@ -113,6 +113,7 @@ namespace CalroTra
                 }
                 catch
                 {
+                    tmp_directory = Path.GetDirectoryName(System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName);
                 }
 
                 // IIS location
@@ -296,9 +297,9 @@ namespace CalroTra
 
                     // "rename" when completed to stop checking next time
                     var flagupdated = Path.Combine(path, "updated.inf");
-                    // After this rename, later starts see status 2 and skip the backup. If
-                    // updated.inf already exists, Move throws, the catch logs it, and update.inf
-                    // stays, so the backup runs again at the next check.
+                    // After this rename, later starts see status 2 and skip the backup. If the
+                    // backup failed, or updated.inf already exists, the catch logs it and
+                    // update.inf stays, so the backup runs again at the next check.
                     File.Move(flagupdate, flagupdated);
                 }
                 else
@@ -341,9 +342,8 @@ namespace CalroTra
             try
             {
                 var src_directory = Path.Combine(root_directory,"Data");
-                var databasesBackupDirectory = "";
-                // The empty base makes this folder name, data_ plus a yyyyMMddHHmmss timestamp,
-                // relative to the process's current directory.
+                var databasesBackupDirectory = root_directory;
+                // The folder is data_ plus a yyyyMMddHHmmss timestamp, beside the Data folder.
                 var backup_directory = Path.Combine(databasesBackupDirectory, "data_" + DateTime.Now.ToString("yyyyMMddHHmmss"));
                 Log("Starting backup to "+backup_directory);
                 if (!Directory.Exists(backup_directory))
@@ -366,6 +366,8 @@ namespace CalroTra
             catch (Exception e)
             {
                 LogException(e, "performBackup()", "ERROR");
+                // The callers see the failure too: no flag is moved and no success is shown.
+                throw;
             }
         }
     }

@@ -104,8 +104,7 @@ namespace CalroTra
         public SkSc_Session()
         {
             // IDs start at 1 and are never reset while the process runs.
-            counter++; // Inc the Session counter
-            id = counter; // Gets our session ID
+            id = System.Threading.Interlocked.Increment(ref counter); // Inc the Session counter and gets our session ID
             key = Guid.NewGuid().ToString("N"); // Using GUID as identifier
 
 

@@ -122,15 +122,16 @@ namespace CalroTra
                     // Re-parsing means the file is always written indented, whatever formatting
                     // dato arrived with.
                     dynamic p = JsonConvert.DeserializeObject(dato);
+                    string jsonWriter = JsonConvert.SerializeObject(p, Formatting.Indented);
+                    // Written beside the old file first, so a failing write leaves the old file
+                    // as it was.
+                    File.WriteAllText(filename + ".tmp", jsonWriter);
                     if (File.Exists(filename))
                     {
-                        // The old file is gone before the write, so a failing write leaves no file
-                        // until a later try succeeds.
                         File.Delete(filename);
                     }
 
-                    string jsonWriter = JsonConvert.SerializeObject(p, Formatting.Indented);
-                    File.WriteAllText(filename, jsonWriter);
+                    File.Move(filename + ".tmp", filename);
                     SkScLogger.Log("SaveJsonDataToFile saved to "+filename);
                     return true;
                 }

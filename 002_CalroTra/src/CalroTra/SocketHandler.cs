@@ -48,12 +48,12 @@ namespace CalroTra
                 {
                     ses.userData.TryAdd(skyFunction.Function, skyFunction.DataDef.DataValue);
                     var json = JsonConvert.SerializeObject(skyFunction);
-                    var bytes = new System.ArraySegment<byte>(System.Text.Encoding.ASCII.GetBytes(json), 0, json.Length);
+                    var bytes = new System.ArraySegment<byte>(System.Text.Encoding.UTF8.GetBytes(json));
                     lock (_lock) socket.SendAsync(bytes, System.Net.WebSockets.WebSocketMessageType.Text, true, System.Threading.CancellationToken.None).Wait();
                 }
-                catch (Exception)
+                catch (Exception Ex)
                 {
-
+                    SkScLogger.LogException(Ex, "SocketHandler RefreshSession", "ERROR");
                 }
             }
             ses.isToRefreshSession = false;
@@ -68,7 +68,7 @@ namespace CalroTra
                 Function = "RESET"
             };
             var json = JsonConvert.SerializeObject(skyFunction);
-            var bytes = new System.ArraySegment<byte>(System.Text.Encoding.ASCII.GetBytes(json), 0, json.Length);
+            var bytes = new System.ArraySegment<byte>(System.Text.Encoding.UTF8.GetBytes(json));
             lock (_lock) socket.SendAsync(bytes, System.Net.WebSockets.WebSocketMessageType.Text, true, System.Threading.CancellationToken.None).Wait();
             ses.isToResetClient = false;
         }
@@ -130,7 +130,7 @@ namespace CalroTra
                             try
                             {
                                 var json = JsonConvert.SerializeObject(skyFunction);
-                                var bytes = new System.ArraySegment<byte>(System.Text.Encoding.ASCII.GetBytes(json), 0, json.Length);
+                                var bytes = new System.ArraySegment<byte>(System.Text.Encoding.UTF8.GetBytes(json));
                                 lock (_lock) socket.SendAsync(bytes, System.Net.WebSockets.WebSocketMessageType.Text, true, System.Threading.CancellationToken.None).Wait();
                                 ses.userData[skyFunction.Function] = skyFunction.DataDef.DataValue;
                             }catch(Exception Ex)
@@ -151,8 +151,8 @@ namespace CalroTra
         void SH_OnRecvFunction(SkyFunction skyFunction)
         {
             string json = JsonConvert.SerializeObject(skyFunction);
-            var bytes = new System.ArraySegment<byte>(System.Text.Encoding.ASCII.GetBytes(json), 0, json.Length);
-            socket.SendAsync(bytes, System.Net.WebSockets.WebSocketMessageType.Text, true, System.Threading.CancellationToken.None);
+            var bytes = new System.ArraySegment<byte>(System.Text.Encoding.UTF8.GetBytes(json));
+            lock (_lock) socket.SendAsync(bytes, System.Net.WebSockets.WebSocketMessageType.Text, true, System.Threading.CancellationToken.None).Wait();
         }
         async Task EchoLoop()
         {
@@ -350,7 +350,7 @@ namespace CalroTra
                                                 Category = "PONG",
                                                 Function = "PONG"
                                             });
-                                            var bytes = new System.ArraySegment<byte>(System.Text.Encoding.ASCII.GetBytes(strReturn), 0, strReturn.Length);
+                                            var bytes = new System.ArraySegment<byte>(System.Text.Encoding.UTF8.GetBytes(strReturn));
                                             lock (_lock) socket.SendAsync(bytes, WebSocketMessageType.Text, true, CancellationToken.None).Wait();
                                             break;
                                         }

@@ -97,20 +97,14 @@ namespace CalroTra
                     // body.
                     if (contextFeature != null)
                     {
+                        // The message and stack traces go to the log only; the client gets the
+                        // status and a plain message.
                         SkScLogger.LogException(contextFeature.Error, "GlobalExceptionHandler", "ERROR");
-
-                        // The message and stack trace go straight into the response body, and only
-                        // one level of inner exception is added.
-                        string raw_message = contextFeature.Error.Message + " - [StackTrace]: " + contextFeature.Error.StackTrace;
-                        if (contextFeature.Error.InnerException != null)
-                        {
-                            raw_message += " - [InnerException]: " + contextFeature.Error.InnerException.Message + " - [InnerException StackTrace]: " + contextFeature.Error.InnerException.StackTrace;
-                        }
 
                         await context.Response.WriteAsync(new ErrorDetails()
                         {
                             StatusCode = context.Response.StatusCode,
-                            Message = "Internal Server Error: " + raw_message
+                            Message = "Internal Server Error"
                         }.ToString());
                     }
                 });

@@ -66,7 +66,7 @@ namespace SkyConnect
 
         private SimConnect simconnect = null;
         private Thread simConnectThread;
-        private bool simconnectQuit = false;
+        private volatile bool simconnectQuit = false;
 
         #endregion
 
@@ -115,6 +115,7 @@ namespace SkyConnect
         #region public methods
         public void Start()
         {            
+            simconnectQuit = false;
             simConnectThread = new Thread(StartSimConnectThread);
             simConnectThread.IsBackground = true;
             simConnectThread.Start();            
@@ -123,17 +124,25 @@ namespace SkyConnect
 
         public void Stop()
         {                        
+            // The loop thread sees the flag, closes its connection and ends; only then is the
+            // connection closed here, so it is never disposed while the loop is using it.
+            simconnectQuit = true;
+            simConnectThread?.Join();
             closeConnection();
             SkScLogger.Log("SkyConnector stopped", "INFO");
         }
 
         public void ClearSubscriptions()
         {
-            // Only the local tables and counters are reset; nothing is sent to the simulator.
-            _DEFINITIONS_Count = 0;
+            // Only the local tables are emptied; nothing is sent to the simulator. The counters
+            // restart only with no connection, as the simulator still holds the old ids.
             dataDefinitions.Clear();
-            _EVENTS_Count = 0;
             eventDefinitions.Clear();
+            if (simconnect == null)
+            {
+                _DEFINITIONS_Count = 0;
+                _EVENTS_Count = 0;
+            }
         }
 
         public void AddDataDefinition(DataDefinition dataDef)
@@ -200,10 +209,9 @@ namespace SkyConnect
                             simconnect.SetDataOnSimObject((DEFINITIONS)dataDef.Id, SimConnect.SIMCONNECT_OBJECT_ID_USER, 0, (float)Convert.ToDouble(value));
                             break;
                         case "int":
-                            // Accepts 0 to uint.MaxValue. Larger values wrap, so 4294967295 is
-                            // written as -1. Negative input throws OverflowException, which is
-                            // only logged.
-                            simconnect.SetDataOnSimObject((DEFINITIONS)dataDef.Id, SimConnect.SIMCONNECT_OBJECT_ID_USER, 0, (int)Convert.ToUInt32(value));
+                            // Accepts int.MinValue to uint.MaxValue. Values above int.MaxValue wrap,
+                            // so 4294967295 is written as -1.
+                            simconnect.SetDataOnSimObject((DEFINITIONS)dataDef.Id, SimConnect.SIMCONNECT_OBJECT_ID_USER, 0, (int)Convert.ToInt64(value));
                             break;
                         case "string":
                             simconnect.SetDataOnSimObject((DEFINITIONS)dataDef.Id, SimConnect.SIMCONNECT_OBJECT_ID_USER, 0, new StringStruct { value = Convert.ToString(value) });

@@ -899,7 +899,7 @@ namespace SkyConnect
                             var key = content[0].Trim();
                             var value = content[1].Trim();
 
-                            referenceSpeeds.Add( key, Convert.ToDouble( value ) );
+                            referenceSpeeds[key] = Convert.ToDouble( value, System.Globalization.CultureInfo.InvariantCulture );
                         }
 
 
@@ -1061,7 +1061,7 @@ namespace SkyConnect
                         // default. A missing altitude stays 0.
                         if ( coords.Length >= 1 ) CoordinatePart.TryParse( coords[0], out lat );
                         if ( coords.Length >= 2 ) CoordinatePart.TryParse( coords[1], out lon );
-                        if ( coords.Length >= 3 ) alt = Convert.ToDouble( coords[2] );
+                        if ( coords.Length >= 3 ) alt = Convert.ToDouble( coords[2], System.Globalization.CultureInfo.InvariantCulture );
 
                         waypoint.longitude = lon.ToDouble();
                         waypoint.latitude = lat.ToDouble();
@@ -4172,8 +4172,9 @@ namespace SkyConnect
                             string functionTarget = "";
 
                             // OBS is routed to obs1 or obs2 only when the GPS is not driving NAV1
-                            // and the selected source is 1 or 2. Otherwise the event is dropped.
-                            if (Convert.ToInt32(gpsLocked.DataDef.Values[0]) == 0)
+                            // and the selected source is 1 or 2. Otherwise, and while the
+                            // functions are not registered, the event is dropped.
+                            if (gpsLocked != null && gpsDrivesCap != null && Convert.ToInt32(gpsLocked.DataDef.Values[0]) == 0)
                             {
 
                                 if (Convert.ToInt32(gpsDrivesCap.DataDef.Values[0]) == 1)

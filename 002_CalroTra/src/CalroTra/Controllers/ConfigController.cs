@@ -35,6 +35,7 @@ namespace CalroTra.Controllers
             catch (Exception e)
             {
                 SkScLogger.LogException(e, "ConfigController PerformBackup", "ERROR");
+                return StatusCode(500);
             }
 
             return null;
@@ -52,6 +53,7 @@ namespace CalroTra.Controllers
             catch (Exception e)
             {
                 SkScLogger.LogException(e, "ConfigController PerformLicenseBackup", "ERROR");
+                return StatusCode(500);
             }
 
             return null;
@@ -74,7 +76,7 @@ namespace CalroTra.Controllers
                 SkScLogger.Log("ConfigController GLOBE data downloaded.", "INFO");
 
                 SkScLogger.Log("ConfigController GLOBE data extraction...", "INFO");
-                ZipFile.ExtractToDirectory(elevationFile, activationFile);
+                ZipFile.ExtractToDirectory(elevationFile, activationFile, true);
                 SkScLogger.Log("ConfigController GLOBE data extracted.", "INFO");
 
                 if (System.IO.File.Exists(elevationFile))
@@ -93,6 +95,7 @@ namespace CalroTra.Controllers
             catch (Exception e)
             {
                 SkScLogger.LogException(e, "ConfigController DonloadGLOBEdata", "ERROR");
+                return StatusCode(500);
             }
 
             return null;
@@ -101,7 +104,7 @@ namespace CalroTra.Controllers
         [Route("api/file-manager-file-system", Name = "BackupManagementFileSystemApi")]
         public object FileSystem(FileSystemCommand command, string arguments)
         {
-            string dataPath = Directory.GetCurrentDirectory();
+            string dataPath = SkScLogger.root_directory;
 
             if (!Directory.Exists(dataPath))
             {

@@ -128,7 +128,9 @@ namespace CalroTra.Controllers {
                         }
                     }
                 }
-            } catch {
+            } catch(Exception e) {
+                SkScLogger.LogException(e, "DataController GetElevationData", "ERROR");
+                ed = new float[0];
             }
 
             return Json(ed);

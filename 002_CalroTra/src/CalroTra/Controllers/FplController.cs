@@ -32,7 +32,7 @@ namespace CalroTra.Controllers {
                 SkScLogger.LogException(e, "FplController GetFPLList", "ERROR");
             }
 
-            return null;
+            return StatusCode(500);
         }
 
         [HttpPut]
