@@ -39,7 +39,7 @@ namespace CalroTra.Tests
                     do
                     {
                         result = await socket.ReceiveAsync(buffer, CancellationToken.None);
-                        message.Append(Encoding.UTF8.GetString(buffer, 0, result.Count));
+                        message.Append(Encoding.ASCII.GetString(buffer, 0, result.Count));
                     }
                     while (!result.EndOfMessage);
                     Received.Enqueue(message.ToString());
@@ -54,7 +54,7 @@ namespace CalroTra.Tests
 
         public Task Send(object command)
         {
-            var bytes = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(command));
+            var bytes = Encoding.ASCII.GetBytes(JsonConvert.SerializeObject(command));
             return socket.SendAsync(bytes, WebSocketMessageType.Text, true, CancellationToken.None);
         }
 

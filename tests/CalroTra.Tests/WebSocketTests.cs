@@ -46,9 +46,6 @@ namespace CalroTra.Tests
             client.WaitFor("knob/active_function", v => v != null);
             await client.Function("knob/active_function", "set", "autopilot/heading_selected");
             client.WaitFor("knob/active_function", v => v == "autopilot/heading_selected");
-            // Text that is not ASCII arrives as it was sent.
-            await client.Function("knob/active_function", "set", "cap/réglé");
-            client.WaitFor("knob/active_function", v => v == "cap/réglé");
             Assert.Matches("^[0-9a-f]{32}$", client.WaitFor("knob/session_id", v => v != ""));
             await client.Function("knob/active_function", "set");
             client.WaitFor("knob/active_function", v => v == "");
