@@ -126,12 +126,7 @@ namespace CalroTra
                     // Written beside the old file first, so a failing write leaves the old file
                     // as it was.
                     File.WriteAllText(filename + ".tmp", jsonWriter);
-                    if (File.Exists(filename))
-                    {
-                        File.Delete(filename);
-                    }
-
-                    File.Move(filename + ".tmp", filename);
+                    File.Move(filename + ".tmp", filename, true);
                     SkScLogger.Log("SaveJsonDataToFile saved to "+filename);
                     return true;
                 }

@@ -124,11 +124,10 @@ namespace SkyConnect
 
         public void Stop()
         {                        
-            // The loop thread sees the flag, closes its connection and ends; only then is the
-            // connection closed here, so it is never disposed while the loop is using it.
+            // The loop thread sees the flag, closes its own connection and ends, so the connection
+            // is never disposed while the loop is using it.
             simconnectQuit = true;
             simConnectThread?.Join();
-            closeConnection();
             SkScLogger.Log("SkyConnector stopped", "INFO");
         }
 
