@@ -16,7 +16,6 @@ using System.Threading;
 
 namespace Microsoft.FlightSimulator.SimConnect
 {
-    // The same values as SkyCONNECT_DATATYPE, SkyCONNECT_DATA_REQUEST_FLAG and SkyCONNECT_PERIOD.
     public enum SIMCONNECT_DATATYPE
     {
         INVALID, INT32, INT64, FLOAT32, FLOAT64, STRING8, STRING32, STRING64, STRING128, STRING256, STRING260, STRINGV,

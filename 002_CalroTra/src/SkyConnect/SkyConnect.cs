@@ -25,14 +25,14 @@ namespace SkyConnect
         /// The default matches the "int" ObjectType default, so a definition that sets neither
         /// stays consistent.
         /// </summary>
-        public SkyCONNECT_DATATYPE DataType { get; set; } = SkyCONNECT_DATATYPE.INT32;
+        public SIMCONNECT_DATATYPE DataType { get; set; } = SIMCONNECT_DATATYPE.INT32;
         public bool Settable { get; set; }
-        public SkyCONNECT_PERIOD Period { get; set; } = SkyCONNECT_PERIOD.SIM_FRAME;
+        public SIMCONNECT_PERIOD Period { get; set; } = SIMCONNECT_PERIOD.SIM_FRAME;
         public uint PeriodInterval { get; set; } = 10;
         /// <summary>
         /// By default data is sent only when it changes, not on every period.
         /// </summary>
-        public SkyCONNECT_DATA_REQUEST_FLAG RequestFlag { get; set; } = SkyCONNECT_DATA_REQUEST_FLAG.CHANGED;
+        public SIMCONNECT_DATA_REQUEST_FLAG RequestFlag { get; set; } = SIMCONNECT_DATA_REQUEST_FLAG.CHANGED;
         public string DataRef { get; set; }
         public double Multiplier { get; set; } = 1;
         // Dynamic object for data in request data

@@ -156,10 +156,10 @@ namespace SkyConnect
                     var dataDefId = _DEFINITIONS_Count;
                     dataDef.Id = dataDefId;
                     // Register the data definition
-                    simconnect.AddToDataDefinition((DEFINITIONS)dataDefId, dataDef.Name, dataDef.Units, (SIMCONNECT_DATATYPE)dataDef.DataType, 0.0f, SimConnect.SIMCONNECT_UNUSED);
+                    simconnect.AddToDataDefinition((DEFINITIONS)dataDefId, dataDef.Name, dataDef.Units, dataDef.DataType, 0.0f, SimConnect.SIMCONNECT_UNUSED);
                     RegisterDataDefineStruct(dataDef);
                     // next call, request data                    
-                    simconnect.RequestDataOnSimObject((DEFINITIONS)dataDefId, (DEFINITIONS)dataDefId, dataDef.ObjectId, (SIMCONNECT_PERIOD)dataDef.Period, (SIMCONNECT_DATA_REQUEST_FLAG)dataDef.RequestFlag, 0, dataDef.PeriodInterval, 0);
+                    simconnect.RequestDataOnSimObject((DEFINITIONS)dataDefId, (DEFINITIONS)dataDefId, dataDef.ObjectId, dataDef.Period, dataDef.RequestFlag, 0, dataDef.PeriodInterval, 0);
                     dataDefinitions.TryAdd(dataDef.Id, dataDef);
                 }
             }

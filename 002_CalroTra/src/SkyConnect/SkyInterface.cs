@@ -383,8 +383,8 @@ namespace SkyConnect
                                     // Numeric data types are converted to double before sending,
                                     // so "120" becomes 120.0. String and other types are sent as
                                     // given.
-                                    if ( skyFunction.DataDef.DataType == SkyCONNECT_DATATYPE.INT32 || skyFunction.DataDef.DataType == SkyCONNECT_DATATYPE.INT64 ||
-                                        skyFunction.DataDef.DataType == SkyCONNECT_DATATYPE.FLOAT32 || skyFunction.DataDef.DataType == SkyCONNECT_DATATYPE.FLOAT64 )
+                                    if ( skyFunction.DataDef.DataType == SIMCONNECT_DATATYPE.INT32 || skyFunction.DataDef.DataType == SIMCONNECT_DATATYPE.INT64 ||
+                                        skyFunction.DataDef.DataType == SIMCONNECT_DATATYPE.FLOAT32 || skyFunction.DataDef.DataType == SIMCONNECT_DATATYPE.FLOAT64 )
                                     {
                                         valueConverted = Convert.ToDouble( value );
                                     }
@@ -1413,7 +1413,7 @@ namespace SkyConnect
                 {
                     Name = "PLANE IN PARKING STATE",
                     ObjectType = "int",
-                    DataType = SkyCONNECT_DATATYPE.INT32,
+                    DataType = SIMCONNECT_DATATYPE.INT32,
                     Values = new object[1]
                     {
                         0
@@ -1503,7 +1503,7 @@ namespace SkyConnect
                 {
                     Name = "AI TRAFFIC STATE",
                     ObjectType = "string",
-                    DataType = SkyCONNECT_DATATYPE.STRING256
+                    DataType = SIMCONNECT_DATATYPE.STRING256
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
 
@@ -1516,7 +1516,7 @@ namespace SkyConnect
                 {
                     Name = "CATEGORY",
                     ObjectType = "string",
-                    DataType = SkyCONNECT_DATATYPE.STRING256
+                    DataType = SIMCONNECT_DATATYPE.STRING256
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
 
@@ -1528,7 +1528,7 @@ namespace SkyConnect
                 {
                     Name = "Title",
                     ObjectType = "string",
-                    DataType = SkyCONNECT_DATATYPE.STRING256
+                    DataType = SIMCONNECT_DATATYPE.STRING256
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
 
@@ -1541,7 +1541,7 @@ namespace SkyConnect
                 {
                     Name = "ZULU TIME",
                     ObjectType = "Seconds",
-                    DataType = SkyCONNECT_DATATYPE.INT32
+                    DataType = SIMCONNECT_DATATYPE.INT32
                 },
                 EventUp = "CLOCK_HOURS_INC",
                 EventDown = "CLOCK_HOURS_DEC"
@@ -1556,7 +1556,7 @@ namespace SkyConnect
                 {
                     Name = "LOCAL TIME",
                     ObjectType = "Seconds",
-                    DataType = SkyCONNECT_DATATYPE.INT32
+                    DataType = SIMCONNECT_DATATYPE.INT32
                 },
                 EventUp = "CLOCK_MINUTES_INC",
                 EventDown = "CLOCK_MINUTES_DEC"
@@ -1571,7 +1571,7 @@ namespace SkyConnect
                 {
                     Name = "SIM ON GROUND",
                     ObjectType = "int",
-                    DataType = SkyCONNECT_DATATYPE.INT32
+                    DataType = SIMCONNECT_DATATYPE.INT32
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
 
@@ -1585,7 +1585,7 @@ namespace SkyConnect
                 {
                     Name = "TOTAL FLIGHT TIME",
                     ObjectType = "Seconds",
-                    DataType = SkyCONNECT_DATATYPE.INT32,
+                    DataType = SIMCONNECT_DATATYPE.INT32,
                     Values = new object[1]
                     {
                         0
@@ -1603,7 +1603,7 @@ namespace SkyConnect
                 {
                     Name = "TIME ON AIR",
                     ObjectType = "Seconds",
-                    DataType = SkyCONNECT_DATATYPE.INT32,
+                    DataType = SIMCONNECT_DATATYPE.INT32,
                     Values = new object[1]
                     {
                         0
@@ -1622,7 +1622,7 @@ namespace SkyConnect
                 {
                     Name = "SIM EXIT",
                     ObjectType = "Seconds",
-                    DataType = SkyCONNECT_DATATYPE.INT32,
+                    DataType = SIMCONNECT_DATATYPE.INT32,
                     Values = new object[1]
                     {
                         0
@@ -1639,7 +1639,7 @@ namespace SkyConnect
                 {
                     Name = "SIM MUSIC STATUS",
                     ObjectType = "int",
-                    DataType = SkyCONNECT_DATATYPE.INT32,
+                    DataType = SIMCONNECT_DATATYPE.INT32,
                     Values = new object[1]
                     {
                         0
@@ -1656,7 +1656,7 @@ namespace SkyConnect
                 {
                     Name = "SIM MUSIC VOLUME",
                     ObjectType = "int",
-                    DataType = SkyCONNECT_DATATYPE.INT32,
+                    DataType = SIMCONNECT_DATATYPE.INT32,
                     Values = new object[1]
                     {
                         100
@@ -1675,7 +1675,7 @@ namespace SkyConnect
                 {
                     Name = "KNOB ACTIVE FUNCTION",
                     ObjectType = "fake_string",
-                    DataType = SkyCONNECT_DATATYPE.STRING256,
+                    DataType = SIMCONNECT_DATATYPE.STRING256,
                     Values = new object[1]
                     {
                         ""
@@ -1693,7 +1693,7 @@ namespace SkyConnect
                 {
                     Name = "KNOB SESSION ID",
                     ObjectType = "fake_string",
-                    DataType = SkyCONNECT_DATATYPE.STRING256,
+                    DataType = SIMCONNECT_DATATYPE.STRING256,
                     Values = new object[1]
                     {
                         ""
@@ -1713,7 +1713,7 @@ namespace SkyConnect
                 {
                     Name = "KNOB FUNCTION COUNT",
                     ObjectType = "int",
-                    DataType = SkyCONNECT_DATATYPE.INT32,
+                    DataType = SIMCONNECT_DATATYPE.INT32,
                     Values = new object[1]
                     {
                         0
@@ -1731,7 +1731,7 @@ namespace SkyConnect
                 {
                     Name = "KNOB CLOCKWISE",
                     ObjectType = "int",
-                    DataType = SkyCONNECT_DATATYPE.INT32,
+                    DataType = SIMCONNECT_DATATYPE.INT32,
                     Values = new object[1]
                     {
                         0
@@ -1749,7 +1749,7 @@ namespace SkyConnect
                 {
                     Name = "KNOB COUNTERCLOCKWISE",
                     ObjectType = "int",
-                    DataType = SkyCONNECT_DATATYPE.INT32,
+                    DataType = SIMCONNECT_DATATYPE.INT32,
                     Values = new object[1]
                     {
                         0
@@ -1767,7 +1767,7 @@ namespace SkyConnect
                 {
                     Name = "KNOB PRESS_CLOCKWISE",
                     ObjectType = "int",
-                    DataType = SkyCONNECT_DATATYPE.INT32,
+                    DataType = SIMCONNECT_DATATYPE.INT32,
                     Values = new object[1]
                     {
                         0
@@ -1785,7 +1785,7 @@ namespace SkyConnect
                 {
                     Name = "KNOB PRESS_COUNTERCLOCKWISE",
                     ObjectType = "int",
-                    DataType = SkyCONNECT_DATATYPE.INT32,
+                    DataType = SIMCONNECT_DATATYPE.INT32,
                     Values = new object[1]
                     {
                         0
@@ -1803,7 +1803,7 @@ namespace SkyConnect
                 {
                     Name = "KNOB PRESS",
                     ObjectType = "int",
-                    DataType = SkyCONNECT_DATATYPE.INT32,
+                    DataType = SIMCONNECT_DATATYPE.INT32,
                     Values = new object[1]
                     {
                         0
@@ -1821,7 +1821,7 @@ namespace SkyConnect
                 {
                     Name = "KNOB PRESS_LONG",
                     ObjectType = "int",
-                    DataType = SkyCONNECT_DATATYPE.INT32,
+                    DataType = SIMCONNECT_DATATYPE.INT32,
                     Values = new object[1]
                     {
                         0
@@ -1845,7 +1845,7 @@ namespace SkyConnect
                 {
                     Name = "GENERAL ENG THROTTLE LEVER POSITION:1",
                     ObjectType = "float",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32
                 },
                 ValueMin = 0,
                 ValueMax = 16383,
@@ -1864,7 +1864,7 @@ namespace SkyConnect
                 {
                     Name = "GENERAL ENG PROPELLER LEVER POSITION:1",
                     ObjectType = "float",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32
                 },
                 ValueMin = 0,
                 ValueMax = 16383,
@@ -1883,7 +1883,7 @@ namespace SkyConnect
                 {
                     Name = "GENERAL ENG MIXTURE LEVER POSITION:1",
                     ObjectType = "float",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32
                 },
                 ValueMin = 0,
                 ValueMax = 16383,
@@ -1905,7 +1905,7 @@ namespace SkyConnect
                     Name = "ELEVATOR TRIM POSITION",
                     Units = "Degrees",
                     ObjectType = "float",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32,
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32,
                     Settable = true
                 },
                 EventUp = "ELEV_TRIM_UP",
@@ -1927,7 +1927,7 @@ namespace SkyConnect
                     Name = "RUDDER TRIM",
                     Units = "Degrees",
                     ObjectType = "float",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32
                 },
                 EventUp = "RUDDER_TRIM_LEFT",
                 EventDown = "RUDDER_TRIM_RIGHT",
@@ -1945,7 +1945,7 @@ namespace SkyConnect
                 {
                     Name = "RUDDER TRIM PCT",
                     ObjectType = "float",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32,
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32,
                     Settable = true
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
@@ -1963,7 +1963,7 @@ namespace SkyConnect
                     Name = "AILERON TRIM",
                     Units = "Degrees",
                     ObjectType = "float",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32
                 },
                 EventUp = "AILERON_TRIM_LEFT",
                 EventDown = "AILERON_TRIM_RIGHT",
@@ -1981,7 +1981,7 @@ namespace SkyConnect
                 {
                     Name = "AILERON TRIM PCT",
                     ObjectType = "float",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32,
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32,
                     Settable = true
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
@@ -1998,7 +1998,7 @@ namespace SkyConnect
                     Name = "FLAPS HANDLE PERCENT",
                     Units = "Percent over 100",
                     ObjectType = "float",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32
                 },
                 EventUp = "FLAPS_DECR",
                 EventDown = "FLAPS_INCR"
@@ -2030,7 +2030,7 @@ namespace SkyConnect
                 {
                     Name = "SPOILERS HANDLE POSITION",
                     ObjectType = "float",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32
                 },
                 ValueMin = 0,
                 ValueMax = 16383,
@@ -2085,8 +2085,8 @@ namespace SkyConnect
                     Name = "Plane Longitude",
                     Units = "Degrees",
                     ObjectType = "float",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32,
-                    Period = SkyCONNECT_PERIOD.VISUAL_FRAME,
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32,
+                    Period = SIMCONNECT_PERIOD.VISUAL_FRAME,
                     PeriodInterval = 1
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
@@ -2101,8 +2101,8 @@ namespace SkyConnect
                     Name = "Plane Latitude",
                     Units = "Degrees",
                     ObjectType = "float",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32,
-                    Period = SkyCONNECT_PERIOD.VISUAL_FRAME,
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32,
+                    Period = SIMCONNECT_PERIOD.VISUAL_FRAME,
                     PeriodInterval = 1
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
@@ -2122,8 +2122,8 @@ namespace SkyConnect
                     Name = "ATTITUDE INDICATOR PITCH DEGREES",
                     Units = "Degrees",
                     ObjectType = "float",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32,
-                    Period = SkyCONNECT_PERIOD.VISUAL_FRAME,
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32,
+                    Period = SIMCONNECT_PERIOD.VISUAL_FRAME,
                     PeriodInterval = 1
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
@@ -2138,8 +2138,8 @@ namespace SkyConnect
                     Name = "ATTITUDE INDICATOR BANK DEGREES",
                     Units = "Degrees",
                     ObjectType = "float",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32,
-                    Period = SkyCONNECT_PERIOD.VISUAL_FRAME,
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32,
+                    Period = SIMCONNECT_PERIOD.VISUAL_FRAME,
                     PeriodInterval = 1
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
@@ -2154,8 +2154,8 @@ namespace SkyConnect
                     Name = "PLANE HEADING DEGREES TRUE",
                     Units = "Degrees",
                     ObjectType = "float",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32,
-                    Period = SkyCONNECT_PERIOD.VISUAL_FRAME,
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32,
+                    Period = SIMCONNECT_PERIOD.VISUAL_FRAME,
                     PeriodInterval = 1
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
@@ -2170,7 +2170,7 @@ namespace SkyConnect
                     Name = "PLANE HEADING DEGREES MAGNETIC",
                     Units = "Degrees",
                     ObjectType = "float",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
 
@@ -2184,8 +2184,8 @@ namespace SkyConnect
                     Name = "AIRSPEED INDICATED",
                     Units = "Knots",
                     ObjectType = "float",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32,
-                    Period = SkyCONNECT_PERIOD.VISUAL_FRAME,
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32,
+                    Period = SIMCONNECT_PERIOD.VISUAL_FRAME,
                     PeriodInterval = 5
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
@@ -2200,7 +2200,7 @@ namespace SkyConnect
                     Name = "AIRSPEED TRUE",
                     Units = "Knots",
                     ObjectType = "float",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
 
@@ -2214,8 +2214,8 @@ namespace SkyConnect
                     Name = "INDICATED ALTITUDE",
                     Units = "Feet",
                     ObjectType = "float",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32,
-                    Period = SkyCONNECT_PERIOD.VISUAL_FRAME,
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32,
+                    Period = SIMCONNECT_PERIOD.VISUAL_FRAME,
                     PeriodInterval = 5
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
@@ -2243,7 +2243,7 @@ namespace SkyConnect
                     Name = "KOHLSMAN SETTING HG",
                     Units = "inHg",
                     ObjectType = "float",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32
                 },
                 EventUp = "KOHLSMAN_INC",
                 EventDown = "KOHLSMAN_DEC",
@@ -2261,7 +2261,7 @@ namespace SkyConnect
                     Name = "HSI GSI NEEDLE",
                     Units = "Number",
                     ObjectType = "float",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
 
@@ -2287,7 +2287,7 @@ namespace SkyConnect
                     Name = "HSI CDI NEEDLE",
                     Units = "Number",
                     ObjectType = "float",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
 
@@ -2312,7 +2312,7 @@ namespace SkyConnect
                 {
                     Name = "GPS CDI",
                     ObjectType = "float",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
 
@@ -2325,7 +2325,7 @@ namespace SkyConnect
                 {
                     Name = "NAV CDI:1",
                     ObjectType = "float",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
 
@@ -2338,7 +2338,7 @@ namespace SkyConnect
                 {
                     Name = "NAV CDI:2",
                     ObjectType = "float",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
 
@@ -2352,7 +2352,7 @@ namespace SkyConnect
                     Name = "TOTAL AIR TEMPERATURE",
                     Units = "Celsius",
                     ObjectType = "float",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
 
@@ -2366,7 +2366,7 @@ namespace SkyConnect
                     Name = "GROUND VELOCITY",
                     Units = "Knots",
                     ObjectType = "float",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
 
@@ -2379,7 +2379,7 @@ namespace SkyConnect
                 {
                     Name = "TRANSPONDER CODE:1",
                     ObjectType = "int",
-                    DataType = SkyCONNECT_DATATYPE.INT32
+                    DataType = SIMCONNECT_DATATYPE.INT32
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
 
@@ -2393,7 +2393,7 @@ namespace SkyConnect
                 {
                     Name = "GEAR ANIMATION POSITION:0",
                     ObjectType = "float",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
 
@@ -2407,7 +2407,7 @@ namespace SkyConnect
                 {
                     Name = "GEAR ANIMATION POSITION:1",
                     ObjectType = "float",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
 
@@ -2421,7 +2421,7 @@ namespace SkyConnect
                 {
                     Name = "GEAR ANIMATION POSITION:2",
                     ObjectType = "float",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
 
@@ -2435,7 +2435,7 @@ namespace SkyConnect
                     Name = "PLANE ALT ABOVE GROUND",
                     Units = "Feet",
                     ObjectType = "float",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
 
@@ -2449,7 +2449,7 @@ namespace SkyConnect
                     Name = "GROUND ALTITUDE",
                     Units = "Feet",
                     ObjectType = "float",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
 
@@ -2466,7 +2466,7 @@ namespace SkyConnect
                     Name = "OBS",
                     Units = "Degrees",
                     ObjectType = "float",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32,
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32,
                     Settable = true,
                     Values = new object[1]
                     {
@@ -2486,7 +2486,7 @@ namespace SkyConnect
                     Name = "NAV OBS:1",
                     Units = "Degrees",
                     ObjectType = "float",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32,
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32,
                     Settable = true
                 },
                 EventUp = "VOR1_OBI_INC",
@@ -2504,7 +2504,7 @@ namespace SkyConnect
                     Name = "NAV RADIAL ERROR:1",
                     Units = "Degrees",
                     ObjectType = "float",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
 
@@ -2518,7 +2518,7 @@ namespace SkyConnect
                     Name = "NAV OBS:2",
                     Units = "Degrees",
                     ObjectType = "float",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32,
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32,
                     Settable = true
                 },
                 EventUp = "VOR2_OBI_INC",
@@ -2537,7 +2537,7 @@ namespace SkyConnect
                     Name = "NAV RADIAL ERROR:2",
                     Units = "Degrees",
                     ObjectType = "float",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
 
@@ -2551,7 +2551,7 @@ namespace SkyConnect
                     Name = "HSI BEARING",
                     Units = "Degrees",
                     ObjectType = "float",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
 
@@ -2564,7 +2564,7 @@ namespace SkyConnect
                 {
                     Name = "HSI BEARING VALID",
                     ObjectType = "int",
-                    DataType = SkyCONNECT_DATATYPE.INT32
+                    DataType = SIMCONNECT_DATATYPE.INT32
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
 
@@ -2579,7 +2579,7 @@ namespace SkyConnect
                     Name = "GPS WP DESIRED TRACK",
                     Units = "Degrees",
                     ObjectType = "float",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
         }
@@ -2645,7 +2645,7 @@ namespace SkyConnect
                     Name = "AUTOPILOT FLIGHT DIRECTOR PITCH",
                     Units = "Degrees",
                     ObjectType = "float",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
 
@@ -2659,7 +2659,7 @@ namespace SkyConnect
                     Name = "AUTOPILOT FLIGHT DIRECTOR BANK",
                     Units = "Degrees",
                     ObjectType = "float",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
 
@@ -2784,7 +2784,7 @@ namespace SkyConnect
                     Name = "AUTOPILOT HEADING LOCK DIR",
                     Units = "Degrees",
                     ObjectType = "float",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32,
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32,
                     Settable = true
                 },
                 EventUp = "HEADING_BUG_INC",
@@ -2966,7 +2966,7 @@ namespace SkyConnect
                     Name = "NAV STANDBY FREQUENCY:1",
                     Units = "MHz",
                     ObjectType = "float",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32
                 },
                 EventOn = "NAV1_RADIO_WHOLE_INC",
                 EventOff = "NAV1_RADIO_WHOLE_DEC",
@@ -2987,7 +2987,7 @@ namespace SkyConnect
                     Name = "NAV ACTIVE FREQUENCY:1",
                     Units = "MHz",
                     ObjectType = "float",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32
                 },
                 EventSet = "NAV1_RADIO_SET"
             }, NOTIFICATION_GROUPS.GROUP0 );
@@ -3004,7 +3004,7 @@ namespace SkyConnect
                     Name = "NAV STANDBY FREQUENCY:2",
                     Units = "MHz",
                     ObjectType = "float",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32
                 },
                 EventOn = "NAV2_RADIO_WHOLE_INC",
                 EventOff = "NAV2_RADIO_WHOLE_DEC",
@@ -3025,7 +3025,7 @@ namespace SkyConnect
                     Name = "NAV ACTIVE FREQUENCY:2",
                     Units = "MHz",
                     ObjectType = "float",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32
                 },
                 EventSet = "NAV2_RADIO_SET"
             }, NOTIFICATION_GROUPS.GROUP0 );
@@ -3040,7 +3040,7 @@ namespace SkyConnect
                 {
                     Name = "NAV NAME:1",
                     ObjectType = "string",
-                    DataType = SkyCONNECT_DATATYPE.STRING256
+                    DataType = SIMCONNECT_DATATYPE.STRING256
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
 
@@ -3053,7 +3053,7 @@ namespace SkyConnect
                 {
                     Name = "NAV IDENT:1",
                     ObjectType = "string",
-                    DataType = SkyCONNECT_DATATYPE.STRING256
+                    DataType = SIMCONNECT_DATATYPE.STRING256
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
 
@@ -3067,7 +3067,7 @@ namespace SkyConnect
                 {
                     Name = "NAV NAME:2",
                     ObjectType = "string",
-                    DataType = SkyCONNECT_DATATYPE.STRING256
+                    DataType = SIMCONNECT_DATATYPE.STRING256
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
 
@@ -3080,7 +3080,7 @@ namespace SkyConnect
                 {
                     Name = "NAV IDENT:2",
                     ObjectType = "string",
-                    DataType = SkyCONNECT_DATATYPE.STRING256
+                    DataType = SIMCONNECT_DATATYPE.STRING256
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
 
@@ -3093,7 +3093,7 @@ namespace SkyConnect
                     Name = "NAV DME:1",
                     Units = "Nautical miles",
                     ObjectType = "float",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
 
@@ -3107,7 +3107,7 @@ namespace SkyConnect
                     Name = "NAV DME:2",
                     Units = "Nautical miles",
                     ObjectType = "float",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
 
@@ -3186,7 +3186,7 @@ namespace SkyConnect
                     Name = "COM STANDBY FREQUENCY:1",
                     Units = "MHz",
                     ObjectType = "float",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32
                 },
                 EventOn = "COM1_RADIO_WHOLE_INC",
                 EventOff = "COM1_RADIO_WHOLE_DEC",
@@ -3207,7 +3207,7 @@ namespace SkyConnect
                     Name = "COM ACTIVE FREQUENCY:1",
                     Units = "MHz",
                     ObjectType = "float",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32
                 },
                 EventSet = "COM_RADIO_SET"
             }, NOTIFICATION_GROUPS.GROUP0 );
@@ -3224,7 +3224,7 @@ namespace SkyConnect
                     Name = "COM STANDBY FREQUENCY:2",
                     Units = "MHz",
                     ObjectType = "float",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32
                 },
                 EventOn = "COM2_RADIO_WHOLE_INC",
                 EventOff = "COM2_RADIO_WHOLE_DEC",
@@ -3245,7 +3245,7 @@ namespace SkyConnect
                     Name = "COM ACTIVE FREQUENCY:2",
                     Units = "MHz",
                     ObjectType = "float",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32
                 },
                 EventSet = "COM2_RADIO_SET"
             }, NOTIFICATION_GROUPS.GROUP0 );
@@ -3261,7 +3261,7 @@ namespace SkyConnect
                     Name = "ADF ACTIVE FREQUENCY:1",
                     Units = "Hz",
                     ObjectType = "float",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32
                 },
                 EventSet = "ADF1_PRIMARY_SET"
             }, NOTIFICATION_GROUPS.GROUP0 );
@@ -3276,7 +3276,7 @@ namespace SkyConnect
                     Name = "ADF STANDBY FREQUENCY:1",
                     Units = "Hz",
                     ObjectType = "float",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32
                 },
                 EventSet = "ADF_COMPLETE_SET",
                 EventToggle = "ADF1_RADIO_SWAP",
@@ -3293,7 +3293,7 @@ namespace SkyConnect
                 {
                     Name = "ADF SIGNAL:1",
                     ObjectType = "float",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
 
@@ -3477,7 +3477,7 @@ namespace SkyConnect
                 {
                     Name = "FUEL SELECTED QUANTITY PERCENT",
                     ObjectType = "float",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32
                 },
                 EventUp = "ADD_FUEL_QUANTITY",
                 EventToggle = "REPAIR_AND_REFUEL"
@@ -3493,7 +3493,7 @@ namespace SkyConnect
                     Name = "ENG FUEL FLOW GPH:1",
                     ObjectType = "float",
                     Units = "Gallons per hour",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
 
@@ -3523,7 +3523,7 @@ namespace SkyConnect
                 {
                     Name = "PUSHBACK STATE",
                     ObjectType = "int",
-                    DataType = SkyCONNECT_DATATYPE.INT32,
+                    DataType = SIMCONNECT_DATATYPE.INT32,
                     Settable = true
                 },
                 EventToggle = "TOGGLE_PUSHBACK",
@@ -3575,7 +3575,7 @@ namespace SkyConnect
                     Name = "TURB ENG N1:1",
                     ObjectType = "float",
                     Units = "Percent",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
 
@@ -3589,7 +3589,7 @@ namespace SkyConnect
                     Name = "ENG N1 RPM:1",
                     ObjectType = "float",
                     Units = "Rpm",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
 
@@ -3603,7 +3603,7 @@ namespace SkyConnect
                     Name = "TURB ENG N2:1",
                     ObjectType = "float",
                     Units = "Percent",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
 
@@ -3617,7 +3617,7 @@ namespace SkyConnect
                     Name = "ENG N2 RPM:1",
                     ObjectType = "float",
                     Units = "Rpm",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
 
@@ -3631,7 +3631,7 @@ namespace SkyConnect
                     Name = "TURB ENG ITT:1",
                     ObjectType = "float",
                     Units = "Celsius",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
 
@@ -3645,7 +3645,7 @@ namespace SkyConnect
                     Name = "GENERAL ENG EXHAUST GAS TEMPERATURE:1",
                     ObjectType = "float",
                     Units = "Celsius",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
 
@@ -3659,7 +3659,7 @@ namespace SkyConnect
                     Name = "GENERAL ENG RPM:1",
                     ObjectType = "int",
                     Units = "Rpm",
-                    DataType = SkyCONNECT_DATATYPE.INT32
+                    DataType = SIMCONNECT_DATATYPE.INT32
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
 
@@ -3673,7 +3673,7 @@ namespace SkyConnect
                     Name = "GENERAL ENG PCT MAX RPM:1",
                     ObjectType = "float",
                     Units = "Percent",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
 
@@ -3688,7 +3688,7 @@ namespace SkyConnect
                     Name = "ENG TORQUE:1",
                     ObjectType = "float",
                     Units = "Foot pounds",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
 
@@ -3702,7 +3702,7 @@ namespace SkyConnect
                     Name = "TURB ENG MAX TORQUE PERCENT:1",
                     ObjectType = "float",
                     Units = "Percent",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
 
@@ -3716,7 +3716,7 @@ namespace SkyConnect
                     Name = "PROP RPM:1",
                     ObjectType = "float",
                     Units = "Rpm",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
 
@@ -3730,7 +3730,7 @@ namespace SkyConnect
                     Name = "PROP MAX RPM PERCENT:1",
                     ObjectType = "float",
                     Units = "Percent",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
 
@@ -3744,7 +3744,7 @@ namespace SkyConnect
                     Name = "GENERAL ENG OIL PRESSURE:1",
                     ObjectType = "float",
                     Units = "Psi",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
 
@@ -3758,7 +3758,7 @@ namespace SkyConnect
                     Name = "GENERAL ENG OIL TEMPERATURE:1",
                     ObjectType = "float",
                     Units = "Celsius",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
 
@@ -3784,7 +3784,7 @@ namespace SkyConnect
                     Name = "ENG CYLINDER HEAD TEMPERATURE:1",
                     ObjectType = "float",
                     Units = "Celsius",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
 
@@ -3799,7 +3799,7 @@ namespace SkyConnect
                     Name = "ENG MANIFOLD PRESSURE:1",
                     ObjectType = "float",
                     Units = "inHG",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
         }
@@ -3816,7 +3816,7 @@ namespace SkyConnect
                 {
                     Name = "GPS IS ACTIVE FLIGHT PLAN",
                     ObjectType = "int",
-                    DataType = SkyCONNECT_DATATYPE.INT32
+                    DataType = SIMCONNECT_DATATYPE.INT32
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
 
@@ -3830,7 +3830,7 @@ namespace SkyConnect
                     Name = "GPS WP DISTANCE",
                     ObjectType = "float",
                     Units = "Nautical miles",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
 
@@ -3843,7 +3843,7 @@ namespace SkyConnect
                 {
                     Name = "GPS WP NEXT ID",
                     ObjectType = "string",
-                    DataType = SkyCONNECT_DATATYPE.STRING256
+                    DataType = SIMCONNECT_DATATYPE.STRING256
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
 
@@ -3856,7 +3856,7 @@ namespace SkyConnect
                 {
                     Name = "GPS WP ETE",
                     ObjectType = "Seconds",
-                    DataType = SkyCONNECT_DATATYPE.INT32
+                    DataType = SIMCONNECT_DATATYPE.INT32
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
 
@@ -3870,7 +3870,7 @@ namespace SkyConnect
                 {
                     Name = "GPS HAS CHANGED",
                     ObjectType = "int",
-                    DataType = SkyCONNECT_DATATYPE.INT32,
+                    DataType = SIMCONNECT_DATATYPE.INT32,
                     Values = new object[1]
                     {
                         0
@@ -3949,7 +3949,7 @@ namespace SkyConnect
                     Name = "AMBIENT WIND VELOCITY",
                     Units = "Knots",
                     ObjectType = "float",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
 
@@ -3963,7 +3963,7 @@ namespace SkyConnect
                     Name = "AMBIENT WIND DIRECTION",
                     Units = "Degrees",
                     ObjectType = "float",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
 
@@ -3977,7 +3977,7 @@ namespace SkyConnect
                     Name = "AIRCRAFT WIND X",
                     Units = "Knots",
                     ObjectType = "float",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
 
@@ -3991,7 +3991,7 @@ namespace SkyConnect
                     Name = "AIRCRAFT WIND Z",
                     Units = "Knots",
                     ObjectType = "float",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32
                 }
             }, NOTIFICATION_GROUPS.GROUP0 );
         }
@@ -4010,7 +4010,7 @@ namespace SkyConnect
                     Name = "VNE",
                     Units = "Knots",
                     ObjectType = "float",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32,
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32,
                     Values = new object[1]
                     {
                         0
@@ -4029,7 +4029,7 @@ namespace SkyConnect
                     Name = "VNO",
                     Units = "Knots",
                     ObjectType = "float",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32,
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32,
                     Values = new object[1]
                     {
                         0
@@ -4048,7 +4048,7 @@ namespace SkyConnect
                     Name = "VFE",
                     Units = "Knots",
                     ObjectType = "float",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32,
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32,
                     Values = new object[1]
                     {
                         0
@@ -4067,7 +4067,7 @@ namespace SkyConnect
                     Name = "VS",
                     Units = "Knots",
                     ObjectType = "float",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32,
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32,
                     Values = new object[1]
                     {
                         0
@@ -4086,7 +4086,7 @@ namespace SkyConnect
                     Name = "VSO",
                     Units = "Knots",
                     ObjectType = "float",
-                    DataType = SkyCONNECT_DATATYPE.FLOAT32,
+                    DataType = SIMCONNECT_DATATYPE.FLOAT32,
                     Values = new object[1]
                     {
                         0
