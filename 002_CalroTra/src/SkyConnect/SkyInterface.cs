@@ -28,7 +28,7 @@ namespace SkyConnect
         public SkyConnector skyConnector = null;
 
         private DateTime tickTime = DateTime.Now;
-        public DateTime bp = DateTime.Now;
+        public DateTime knobPressedAt = DateTime.Now;
         public int knobLongPress = 500;
         public long simCount = -1;
 
@@ -749,8 +749,7 @@ namespace SkyConnect
                         if ( onAirFrom > DateTime.MinValue )
                         {
                             DateTime valueTo = onAirTo == DateTime.MinValue ? DateTime.Now: onAirTo;
-                            TimeSpan ts = valueTo.Subtract( onAirFrom );
-                            setFunctionValue( "sim/time_on_air", ts.TotalSeconds );
+                            setFunctionValue( "sim/time_on_air", valueTo.Subtract( onAirFrom ).TotalSeconds );
                         }
                     }
                 }
@@ -1006,13 +1005,13 @@ namespace SkyConnect
                 doc.Load( filename );
 
                 string jsonString = JsonConvert.SerializeXmlNode( doc ); // convert to JSON document  
-                var doc2 = JsonConvert.DeserializeObject( jsonString ); // then to JSON object so a PropertyExists method can be written for the object  
+                var plan = JsonConvert.DeserializeObject( jsonString ); // then to JSON object so a PropertyExists method can be written for the object  
 
                 waypoints.Clear();
 
                 int id = 0;
 
-                foreach ( var o in ( doc2 as dynamic )["SimBase.Document"]["FlightPlan.FlightPlan"]["ATCWaypoint"] )
+                foreach ( var o in ( plan as dynamic )["SimBase.Document"]["FlightPlan.FlightPlan"]["ATCWaypoint"] )
                 {
                     try
                     {
@@ -1295,7 +1294,7 @@ namespace SkyConnect
                             waypoint.metadata = c.EarthNav.FromSqlRaw( sqlFix, waypoint.latitude, waypoint.longitude, waypoint.identifier ).FirstOrDefault();
                             if ( waypoint.metadata != null )
                             {
-                                waypoint.via = ( waypoint.metadata as dynamic ).Name;
+                                waypoint.via = waypoint.metadata.Name;
                             }
                         }
 
@@ -1314,8 +1313,8 @@ namespace SkyConnect
                             {
                                 // OK
                                 waypoint.type = ( int ) ( waypoint.metadata as EarthNav ).RowCode.Value;
-                                waypoint.latitude = ( double ) ( waypoint.metadata as EarthNav ).Latitude.Value;
-                                waypoint.longitude = ( double ) ( waypoint.metadata as EarthNav ).Longitude.Value;
+                                waypoint.latitude = ( waypoint.metadata as EarthNav ).Latitude.Value;
+                                waypoint.longitude = ( waypoint.metadata as EarthNav ).Longitude.Value;
                                 waypoint.via = ( waypoint.metadata as EarthNav ).Name;
                             }
                         }
@@ -1376,8 +1375,7 @@ namespace SkyConnect
         public double ConvertRadiansToDegrees( double radians )
         {
             // Example: 1.5708 rad × 57.2958 = 90.0°.
-            double output = ( 180.0 / System.Math.PI ) * radians;
-            return output;
+            return ( 180.0 / System.Math.PI ) * radians;
         }
 
 
@@ -4165,24 +4163,24 @@ namespace SkyConnect
                     // OBS
                     case 2:
                         {
-                            var gpsLocked = GetFunction("autopilot/navgps");
+                            var gpsDrivesNav1 = GetFunction("autopilot/navgps");
 
-                            var gpsDrivesCap = GetFunction("autopilot/navsrc1");
+                            var navSelected = GetFunction("autopilot/navsrc1");
 
                             string functionTarget = "";
 
                             // OBS is routed to obs1 or obs2 only when the GPS is not driving NAV1
                             // and the selected source is 1 or 2. Otherwise, and while the
                             // functions are not registered, the event is dropped.
-                            if (gpsLocked != null && gpsDrivesCap != null && Convert.ToInt32(gpsLocked.DataDef.Values[0]) == 0)
+                            if (gpsDrivesNav1 != null && navSelected != null && Convert.ToInt32(gpsDrivesNav1.DataDef.Values[0]) == 0)
                             {
 
-                                if (Convert.ToInt32(gpsDrivesCap.DataDef.Values[0]) == 1)
+                                if (Convert.ToInt32(navSelected.DataDef.Values[0]) == 1)
                                 {
                                     functionTarget = "indicators/obs1";
                                 }
 
-                                if (Convert.ToInt32(gpsDrivesCap.DataDef.Values[0]) == 2)
+                                if (Convert.ToInt32(navSelected.DataDef.Values[0]) == 2)
                                 {
                                     functionTarget = "indicators/obs2";
                                 }
@@ -4287,21 +4285,21 @@ namespace SkyConnect
                     // resolves to empty when the GPS drives NAV1, so only the counters change.
                     case "indicators/obs":
                         {
-                            var gpsLocked = GetFunction( "autopilot/navgps" );
+                            var gpsDrivesNav1 = GetFunction( "autopilot/navgps" );
 
-                            var gpsDrivesCap = GetFunction( "autopilot/navsrc1" );
+                            var navSelected = GetFunction( "autopilot/navsrc1" );
 
                             string functionTarget = "";
 
-                            if ( Convert.ToInt32( gpsLocked.DataDef.Values[0] ) == 0 )
+                            if ( Convert.ToInt32( gpsDrivesNav1.DataDef.Values[0] ) == 0 )
                             {
 
-                                if ( Convert.ToInt32( gpsDrivesCap.DataDef.Values[0] ) == 1 )
+                                if ( Convert.ToInt32( navSelected.DataDef.Values[0] ) == 1 )
                                 {
                                     functionTarget = "indicators/obs1";
                                 }
 
-                                if ( Convert.ToInt32( gpsDrivesCap.DataDef.Values[0] ) == 2 )
+                                if ( Convert.ToInt32( navSelected.DataDef.Values[0] ) == 2 )
                                 {
                                     functionTarget = "indicators/obs2";
                                 }
@@ -4381,11 +4379,11 @@ namespace SkyConnect
 
                     // The knob button's down (F22) and up (F23): a hold of more than knobLongPress ms is a long press.
                     case ConsoleKey.F22:
-                        bp = DateTime.Now;
+                        knobPressedAt = DateTime.Now;
                         break;
 
                     case ConsoleKey.F23:
-                        keyHookEvent( ( DateTime.Now - bp ).TotalMilliseconds <= knobLongPress ? ConsoleKey.F16 : ConsoleKey.F21 );
+                        keyHookEvent( ( DateTime.Now - knobPressedAt ).TotalMilliseconds <= knobLongPress ? ConsoleKey.F16 : ConsoleKey.F21 );
                         break;
                 }
             }

@@ -44,7 +44,7 @@ namespace SkyConnect
 
         public List<RouteWaypoint> waypoints = new List<RouteWaypoint>();
 
-        public DateTime bp = DateTime.Now;
+        public DateTime knobPressedAt = DateTime.Now;
         public int knobLongPress = 500;
 
         public SkyInterfaceBase(){
@@ -143,11 +143,11 @@ namespace SkyConnect
         {
             referenceSpeeds.Clear();
 
-            setFunctionValue("vspeeds/vne", (Int32) 0);
-            setFunctionValue("vspeeds/vno", (Int32) 0);
-            setFunctionValue("vspeeds/vfe", (Int32) 0);
-            setFunctionValue("vspeeds/vs", (Int32) 0);
-            setFunctionValue("vspeeds/vso", (Int32) 0);
+            setFunctionValue("vspeeds/vne", 0);
+            setFunctionValue("vspeeds/vno", 0);
+            setFunctionValue("vspeeds/vfe", 0);
+            setFunctionValue("vspeeds/vs", 0);
+            setFunctionValue("vspeeds/vso", 0);
         }
 
         public void MarkFPLasChanged()
@@ -172,11 +172,11 @@ namespace SkyConnect
         /// </summary>
         public void updateReferenceSpeeds(int vne = 0, int vno = 0, int vfe = 0, int vs = 0, int vso = 0)
         {
-            setFunctionValue("vspeeds/vne", (Int32)vne);
-            setFunctionValue("vspeeds/vno", (Int32)vno );
-            setFunctionValue("vspeeds/vfe", (Int32)vfe);
-            setFunctionValue("vspeeds/vs", (Int32)vs);
-            setFunctionValue("vspeeds/vso", (Int32)vso);
+            setFunctionValue("vspeeds/vne", vne);
+            setFunctionValue("vspeeds/vno", vno );
+            setFunctionValue("vspeeds/vfe", vfe);
+            setFunctionValue("vspeeds/vs", vs);
+            setFunctionValue("vspeeds/vso", vso);
             
 
         }
@@ -274,8 +274,8 @@ namespace SkyConnect
                             if (waypoint.metadata != null)
                             {
                                 waypoint.type = (int) (waypoint.metadata as EarthNav).RowCode.Value;
-                                waypoint.latitude = (double)(waypoint.metadata as EarthNav).Latitude.Value;
-                                waypoint.longitude = (double)(waypoint.metadata as EarthNav).Longitude.Value;
+                                waypoint.latitude = (waypoint.metadata as EarthNav).Latitude.Value;
+                                waypoint.longitude = (waypoint.metadata as EarthNav).Longitude.Value;
                                 waypoint.via = (waypoint.metadata as EarthNav).Name;
                             }
                         }
@@ -295,8 +295,7 @@ namespace SkyConnect
         public double ConvertRadiansToDegrees(double radians)
         {
             // For example, π/2 radians gives 90 degrees.
-            double degrees = (180 / Math.PI) * radians;
-            return (degrees);
+            return (180 / Math.PI) * radians;
         }
 
         public void setMusicStatus(int status)
@@ -536,17 +535,17 @@ namespace SkyConnect
                 // Key-down of the knob only stamps the time; the press is resolved when F23
                 // arrives.
                 case ConsoleKey.F22:
-                    bp = DateTime.Now;
+                    knobPressedAt = DateTime.Now;
 
                     break;
 
                 // Key-up of the knob: a hold of at most knobLongPress ms (500 by default) replays
                 // as a short press (F16), anything longer as a long press (F21). For example, F22
-                // at t=0 and F23 at t=620 ms gives a long press. If F22 never came, bp still holds
+                // at t=0 and F23 at t=620 ms gives a long press. If F22 never came, knobPressedAt still holds
                 // construction time, so the gap is usually long.
                 case ConsoleKey.F23:
 
-                    double elapsed = (DateTime.Now - bp).TotalMilliseconds;
+                    double elapsed = (DateTime.Now - knobPressedAt).TotalMilliseconds;
                     if (elapsed <= knobLongPress)
                     {
                         keyHookEvent(ConsoleKey.F16);
