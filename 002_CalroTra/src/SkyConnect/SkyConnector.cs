@@ -80,8 +80,8 @@ namespace SkyConnect
 
         #region public Properties
         public IntPtr Handle { get; private set; }
-        private ulong _totalFrames { get; set; } = 0;
-        private ulong _totalFrameTimes { get; set; } = 0;
+        private ulong _frameRateSum { get; set; } = 0;
+        private ulong _frameRateSamples { get; set; } = 0;
 
         public int averageFrames { get; set; } = 0;
         public bool IsConnected
@@ -507,16 +507,16 @@ namespace SkyConnect
 
         private void simconnect_OnRecvEventFrame(SimConnect sender, SIMCONNECT_RECV_EVENT_FRAME data)
         {
-            _totalFrames = _totalFrames + (uint)data.fFrameRate;
-            _totalFrameTimes++;
+            _frameRateSum = _frameRateSum + (uint)data.fFrameRate;
+            _frameRateSamples++;
             // Integer running mean over every frame since start. Each rate is truncated first, so
             // 59.7, 60.2 and 58.9 add up as 59 + 60 + 58 = 177, and 177 / 3 gives 59.
-            averageFrames = (int)(_totalFrames / _totalFrameTimes);
+            averageFrames = (int)(_frameRateSum / _frameRateSamples);
         }
 
-        private void simconnect_OnRecvClientData(SimConnect sender, SIMCONNECT_RECV_CLIENT_DATA recEvent)
+        private void simconnect_OnRecvClientData(SimConnect sender, SIMCONNECT_RECV_CLIENT_DATA data)
         {
-            SkScLogger.Log("simconnect_OnRecvClientData " + recEvent.dwFlags + " " + recEvent.dwData, "INFO");
+            SkScLogger.Log("simconnect_OnRecvClientData " + data.dwFlags + " " + data.dwData, "INFO");
         }
 
 
@@ -561,11 +561,9 @@ namespace SkyConnect
                     eventDefinitions.Clear();
                     _DEFINITIONS_Count = 0;
                     _EVENTS_Count = 0;
-                    int refId;
-                    refId = 0;
                     // Throws COMException while the simulator is not running; the loop then
                     // retries.
-                    simconnect = new SimConnect("SkyConnector", Handle, WM_USER_SIMCONNECT, null, (uint)refId);
+                    simconnect = new SimConnect("SkyConnector", Handle, WM_USER_SIMCONNECT, null, 0);
 
                     SkScLogger.Log("SkyConnector connection opened", "INFO");
                     initDataRequest();
