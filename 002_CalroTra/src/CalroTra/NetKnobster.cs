@@ -69,8 +69,8 @@ namespace CalroTra
         {
             get
             {
-                UIntPtr[] sknobsterfName = new UIntPtr[8];
-                return libknobster_scan(sknobsterfName, 8);               
+                UIntPtr[] knobsterHandles = new UIntPtr[8];
+                return libknobster_scan(knobsterHandles, 8);               
             }
         }
         public bool knobstersExist
@@ -114,50 +114,50 @@ namespace CalroTra
             _threadStop = false;
 
             SkScLogger.Log("Checking if Knobster is installed...", "INFO");
-            UIntPtr[] knobsterfName = new UIntPtr[8];
-            int knobsters = libknobster_scan(knobsterfName, 8);
+            UIntPtr[] knobsterHandles = new UIntPtr[8];
+            int knobsters = libknobster_scan(knobsterHandles, 8);
             SkScLogger.Log("Installed Knobsters: " + knobsters, "INFO");
 
             if (knobsters > 0)
             {
-                UIntPtr sknobsterfName = knobsterfName[0];
-                if (libknobster_connect(sknobsterfName) == 0)
+                UIntPtr knobsterHandle = knobsterHandles[0];
+                if (libknobster_connect(knobsterHandle) == 0)
                 {
                     SkScLogger.Log("Connecting to first Knobster we found...", "INFO");
                     // A zero handle means the connection was closed after an error, which ends the
                     // loop just like a stop request.
-                    while (sknobsterfName.ToUInt64() > 0 && !_shouldStop)
+                    while (knobsterHandle.ToUInt64() > 0 && !_shouldStop)
                     {
-                        switch (libknobster_poll(sknobsterfName))
+                        switch (libknobster_poll(knobsterHandle))
                         {
                             case KnobsterEvent.KNOBSTER_EVENT_ERROR_NO_RESPONSE:
                             case KnobsterEvent.KNOBSTER_EVENT_ERROR_TRANSFER:
                                 SkScLogger.Log("Knobster connection lost", "INFO");
-                                libknobster_close(sknobsterfName);
+                                libknobster_close(knobsterHandle);
                                 // Zeroing the handle ends the loop after this pass, so no further
                                 // calls use the closed handle.
-                                sknobsterfName = UIntPtr.Zero;
+                                knobsterHandle = UIntPtr.Zero;
                                 break;
                             case KnobsterEvent.KNOBSTER_EVENT_CHANNEL:
-                                SkScLogger.Log("Knobster channel is " + libknobster_get_channel(sknobsterfName), "INFO");
+                                SkScLogger.Log("Knobster channel is " + libknobster_get_channel(knobsterHandle), "INFO");
                                 break;
                             case KnobsterEvent.KNOBSTER_EVENT_BUTTON_PRESSED:
-                                OnKnobsterEvent?.Invoke(this, 0x85);
+                                OnKnobsterEvent?.Invoke(this, (int)ConsoleKey.F22);
                                 break;
                             case KnobsterEvent.KNOBSTER_EVENT_BUTTON_RELEASED:
-                                OnKnobsterEvent?.Invoke(this, 0x86);
+                                OnKnobsterEvent?.Invoke(this, (int)ConsoleKey.F23);
                                 break;
                             case KnobsterEvent.KNOBSTER_EVENT_DIAL_MINOR_CW:
-                                OnKnobsterEvent?.Invoke(this, 0x80);
+                                OnKnobsterEvent?.Invoke(this, (int)ConsoleKey.F17);
                                 break;
                             case KnobsterEvent.KNOBSTER_EVENT_DIAL_MINOR_CCW:
-                                OnKnobsterEvent?.Invoke(this, 0x81);
+                                OnKnobsterEvent?.Invoke(this, (int)ConsoleKey.F18);
                                 break;
                             case KnobsterEvent.KNOBSTER_EVENT_DIAL_MAJOR_CW:
-                                OnKnobsterEvent?.Invoke(this, 0x82);
+                                OnKnobsterEvent?.Invoke(this, (int)ConsoleKey.F19);
                                 break;
                             case KnobsterEvent.KNOBSTER_EVENT_DIAL_MAJOR_CCW:
-                                OnKnobsterEvent?.Invoke(this, 0x83);
+                                OnKnobsterEvent?.Invoke(this, (int)ConsoleKey.F20);
                                 break;
                             default:
                                 break;
@@ -175,7 +175,7 @@ namespace CalroTra
                 // already zeroed. Any exception it throws is swallowed.
                 try
                 {
-                    libknobster_close(sknobsterfName);
+                    libknobster_close(knobsterHandle);
                 }
                 catch { }
 
