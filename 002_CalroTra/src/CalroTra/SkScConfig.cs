@@ -97,8 +97,7 @@ namespace CalroTra
             get
             {
                 // GENERATES A RANDOM NUMBER TO PREVENT CACHE CONTROL IN ARRAY FETCH
-                int rdm_cache_invalidator = (new Random().Next());
-                return rdm_cache_invalidator;
+                return new Random().Next();
             }
         }
 
@@ -195,8 +194,7 @@ namespace CalroTra
         public static void SettingsLoad()
         {
             // appSettings
-            string workingDirectory = SkScConfig.WorkingDirectory;
-            string appSettingsFile = System.IO.Path.Combine(workingDirectory, "appsettings.json");
+            string appSettingsFile = System.IO.Path.Combine(WorkingDirectory, "appsettings.json");
 
             appSettings = SkScUtils.GetJsonDataFromFile(appSettingsFile);
 
@@ -206,8 +204,7 @@ namespace CalroTra
         public static void SettingsSave()
         {
             // appSettings
-            string workingDirectory = SkScConfig.WorkingDirectory;
-            string appSettingsFile = System.IO.Path.Combine(workingDirectory, "appsettings.json");
+            string appSettingsFile = System.IO.Path.Combine(WorkingDirectory, "appsettings.json");
             string jsonOut = string.Empty;
             if (System.IO.File.Exists(appSettingsFile))
             {
@@ -386,10 +383,9 @@ namespace CalroTra
         public static void GetProfile()
         {
             SkScLogger.Log("GetMaps initialization");
-            string actProfile_name = activeProfileName;
             string data_path = Path.GetDirectoryName(SkScLogger.log_path);
             // DEFAULT FILE TO WORK WITH IS profiles\\default.profile
-            string activeProfileData_path = Path.Combine(data_path, "profiles", actProfile_name);
+            string activeProfileData_path = Path.Combine(data_path, "profiles", activeProfileName);
             activeProfile = SkScUtils.GetJsonDataFromFile(activeProfileData_path);
         }
 

@@ -40,8 +40,7 @@ namespace CalroTra
             {
                 var assembly = Assembly.GetExecutingAssembly();
                 var fv = FileVersionInfo.GetVersionInfo(assembly.Location);
-                var srev = fv.FileVersion.Replace(".0.0", "");
-                return srev;
+                return fv.FileVersion.Replace(".0.0", "");
             }
         }
 
@@ -342,9 +341,8 @@ namespace CalroTra
             try
             {
                 var src_directory = Path.Combine(root_directory,"Data");
-                var databasesBackupDirectory = root_directory;
                 // The folder is data_ plus a yyyyMMddHHmmss timestamp, beside the Data folder.
-                var backup_directory = Path.Combine(databasesBackupDirectory, "data_" + DateTime.Now.ToString("yyyyMMddHHmmss"));
+                var backup_directory = Path.Combine(root_directory, "data_" + DateTime.Now.ToString("yyyyMMddHHmmss"));
                 Log("Starting backup to "+backup_directory);
                 if (!Directory.Exists(backup_directory))
                 {

@@ -29,19 +29,19 @@ namespace CalroTra
         /// </summary>
         public static void CopyDirectory(string sourceFolder, string destinationFolder)
 {
-            DirectoryInfo ParentDirectory = new DirectoryInfo(sourceFolder);
-            DirectoryInfo BackupDirectory = new DirectoryInfo(destinationFolder);
-            if (!BackupDirectory.Exists)
+            DirectoryInfo sourceDirectory = new DirectoryInfo(sourceFolder);
+            DirectoryInfo destinationDirectory = new DirectoryInfo(destinationFolder);
+            if (!destinationDirectory.Exists)
             {
                 // Target directory isn't there... create it.
-                BackupDirectory.Create();
+                destinationDirectory.Create();
             }
 
             // Copy all files and replace older copy.
-            FileInfo[] files = ParentDirectory.GetFiles();
+            FileInfo[] files = sourceDirectory.GetFiles();
             foreach (FileInfo file in files)
             {
-                FileInfo targetFile = new FileInfo(Path.Combine(BackupDirectory.FullName, file.Name));
+                FileInfo targetFile = new FileInfo(Path.Combine(destinationDirectory.FullName, file.Name));
 
                 if (targetFile.Exists)
                 {
@@ -51,7 +51,7 @@ namespace CalroTra
                     if (file.LastWriteTime > targetFile.LastWriteTime)
                     {
                         SkScLogger.Log("Updated " + file.FullName);
-                        file.CopyTo(Path.Combine(BackupDirectory.FullName, file.Name), true);
+                        file.CopyTo(Path.Combine(destinationDirectory.FullName, file.Name), true);
                     }
                     else
                     {
@@ -62,18 +62,18 @@ namespace CalroTra
                 else
                 {
                     SkScLogger.Log("New file " + file.FullName);
-                    file.CopyTo(Path.Combine(BackupDirectory.FullName, file.Name), true);
+                    file.CopyTo(Path.Combine(destinationDirectory.FullName, file.Name), true);
                 }
             }
 
             // Process subdirectories...
-            DirectoryInfo[] directories = ParentDirectory.GetDirectories();
+            DirectoryInfo[] directories = sourceDirectory.GetDirectories();
             foreach (DirectoryInfo directory in directories)
             {
                 // This is the matching folder under the destination.
-                var sourceDirectory = Path.Combine(BackupDirectory.FullName, directory.Name);
+                var destinationSubfolder = Path.Combine(destinationDirectory.FullName, directory.Name);
                 // Call CopyDirectory() recursively...
-                CopyDirectory(directory.FullName, sourceDirectory);
+                CopyDirectory(directory.FullName, destinationSubfolder);
             }
         }
 
@@ -85,14 +85,14 @@ namespace CalroTra
                 try
                 {
                     SkScLogger.Log("GetJsonDataFromFile loading from: "+filename);
-                    string[] tempMapData = File.ReadAllLines(filename);
+                    string[] lines = File.ReadAllLines(filename);
                     // An empty file returns null without logging an error.
-                    if (tempMapData.Count() > 0)
+                    if (lines.Count() > 0)
                     {
                         // Drops lines whose first non-blank characters are "--" or "//", then
                         // joins the rest with no separator. A comment after JSON on the same line
                         // is kept, and any parse error returns null after logging.
-                        json = String.Join("", tempMapData.Where(l =>
+                        json = String.Join("", lines.Where(l =>
                             !l.TrimStart().StartsWith("--") && !l.TrimStart().StartsWith("//")).ToArray());
                         return JsonConvert.DeserializeObject(json);
                     }
@@ -122,10 +122,10 @@ namespace CalroTra
                     // Re-parsing means the file is always written indented, whatever formatting
                     // dato arrived with.
                     dynamic p = JsonConvert.DeserializeObject(dato);
-                    string jsonWriter = JsonConvert.SerializeObject(p, Formatting.Indented);
+                    string indentedJson = JsonConvert.SerializeObject(p, Formatting.Indented);
                     // Written beside the old file first, so a failing write leaves the old file
                     // as it was.
-                    File.WriteAllText(filename + ".tmp", jsonWriter);
+                    File.WriteAllText(filename + ".tmp", indentedJson);
                     File.Move(filename + ".tmp", filename, true);
                     SkScLogger.Log("SaveJsonDataToFile saved to "+filename);
                     return true;
