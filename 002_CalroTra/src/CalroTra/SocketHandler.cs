@@ -194,10 +194,10 @@ namespace CalroTra
                                 {
                                     case "function":
                                         {
-                                            string retVal = res.name;
-                                            string retType = res.action;
-                                            string retData = res.value;
-                                            switch (retVal)
+                                            string functionName = res.name;
+                                            string action = res.action;
+                                            string value = res.value;
+                                            switch (functionName)
                                             {
                                                 case "indicators/obs":
                                                     if (SkyConnect.staticSkyInterface.simulatorCode == 1 || SkyConnect.staticSkyInterface.simulatorCode == 2)
@@ -207,19 +207,19 @@ namespace CalroTra
                                                             var skyFunction = Convert.ToInt32(ses.userData["autopilot/navsrc1"]) == 1 ? SkyConnect.staticSkyInterface.skyInterface.GetFunction("indicators/obs1") : SkyConnect.staticSkyInterface.skyInterface.GetFunction("indicators/obs2");
                                                             if (skyFunction != null)
                                                             {
-                                                                if (retType != "sync")
+                                                                if (action != "sync")
                                                                 {
-                                                                    SkyConnect.staticSkyInterface.skyInterface.FunctionCall(skyFunction.Function, retType, retData);
+                                                                    SkyConnect.staticSkyInterface.skyInterface.FunctionCall(skyFunction.Function, action, value);
                                                                 }
                                                                 else
                                                                 {
                                                                     if (Convert.ToInt32(ses.userData["autopilot/navsrc1"]) == 1)
                                                                     {
-                                                                        SkyConnect.staticSkyInterface.private_Obs_Sync1();
+                                                                        SkyConnect.staticSkyInterface.ObsSync1();
                                                                     }
                                                                     else
                                                                     {
-                                                                        SkyConnect.staticSkyInterface.private_Obs_Sync2();
+                                                                        SkyConnect.staticSkyInterface.ObsSync2();
                                                                     }                                                                
                                                                 }
                                                             }
@@ -227,21 +227,21 @@ namespace CalroTra
                                                     }
                                                     else
                                                     {
-                                                        if (retType != "sync")
+                                                        if (action != "sync")
                                                         {
-                                                            SkyConnect.staticSkyInterface.skyInterface.FunctionCall(retVal, retType, retData);
+                                                            SkyConnect.staticSkyInterface.skyInterface.FunctionCall(functionName, action, value);
                                                         }
                                                         else
                                                         {
-                                                            SkyConnect.staticSkyInterface.private_Obs_Sync_XP();
+                                                            SkyConnect.staticSkyInterface.ObsSyncXP();
                                                         }                                                        
                                                     }
                                                     break;
                                                 case "knob/active_function":
-                                                    SkyConnect.staticSkyInterface.skyInterface.setActiveFunction(retData, ses.key);
+                                                    SkyConnect.staticSkyInterface.skyInterface.setActiveFunction(value, ses.key);
                                                     break;
                                                 default:
-                                                    SkyConnect.staticSkyInterface.skyInterface.FunctionCall(retVal, retType, retData);
+                                                    SkyConnect.staticSkyInterface.skyInterface.FunctionCall(functionName, action, value);
                                                     break;
 
                                             }
@@ -381,7 +381,7 @@ namespace CalroTra
             return fullPath.StartsWith(prefix, StringComparison.OrdinalIgnoreCase) ? fullPath : null;
         }
 
-        private static async Task Acceptor(HttpContext hc, Func<Task> n)
+        private static async Task Acceptor(HttpContext hc, Func<Task> next)
         {
             try
             {

@@ -67,17 +67,17 @@ namespace SkyConnect
             skyInterface.FunctionCall(obsFunction, "set", Math.Round((obs + error + 360) % 360));
         }
 
-        public static void private_Obs_Sync1()
+        public static void ObsSync1()
         {
             ObsSync("indicators/obs1", "indicators/radial_error1");
         }
 
-        public static void private_Obs_Sync2()
+        public static void ObsSync2()
         {
             ObsSync("indicators/obs2", "indicators/radial_error2");
         }
 
-        public static void private_Obs_Sync_XP()
+        public static void ObsSyncXP()
         {
             ObsSync("indicators/obs", "indicators/radial_error1");
         }
