@@ -21,9 +21,9 @@ namespace System.Runtime.CompilerServices
             NullableFlags = new byte[] { flag };
         }
 
-        public NullableAttribute(byte[] a)
+        public NullableAttribute(byte[] flags)
         {
-            NullableFlags = a;
+            NullableFlags = flags;
         }
     }
 }
