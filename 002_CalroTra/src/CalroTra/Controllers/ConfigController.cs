@@ -67,16 +67,16 @@ namespace CalroTra.Controllers
             {
                 SkScLogger.Log("ConfigController downloading GLOBE data...", "INFO");
 
-                string activationFile = Path.Combine(Path.GetDirectoryName(aviatorContext.database_path), "elevation");
-                string elevationFile = Path.Combine(activationFile, "all10.zip");
-                Directory.CreateDirectory(activationFile);
+                string elevationFolder = Path.Combine(Path.GetDirectoryName(aviatorContext.database_path), "elevation");
+                string elevationFile = Path.Combine(elevationFolder, "all10.zip");
+                Directory.CreateDirectory(elevationFolder);
 
                 var webClient = new WebClient();
                 webClient.DownloadFile(SkScConfig.getString("server:globe", "https://www.ngdc.noaa.gov/mgg/topo/DATATILES/elev/all10g.zip"), elevationFile);
                 SkScLogger.Log("ConfigController GLOBE data downloaded.", "INFO");
 
                 SkScLogger.Log("ConfigController GLOBE data extraction...", "INFO");
-                ZipFile.ExtractToDirectory(elevationFile, activationFile, true);
+                ZipFile.ExtractToDirectory(elevationFile, elevationFolder, true);
                 SkScLogger.Log("ConfigController GLOBE data extracted.", "INFO");
 
                 if (System.IO.File.Exists(elevationFile))

@@ -43,29 +43,28 @@ namespace CalroTra.Controllers {
             var aDir = Path.GetDirectoryName(SkScLogger.log_path);
             var fPath = Path.Combine(aDir, "music.data");
             if(System.IO.File.Exists(fPath)) {
-                var storedData = string.Empty;
                 try {
                     SkScLogger.Log("Music stations data loaded from: " + fPath, "INFO");
                     var data = System.IO.File.ReadAllLines(fPath);
                     List<Object> rList = new List<object>();
-                    var sx = 0;
-                    var smName = "Misc";
+                    var stationIndex = 0;
+                    var genre = "Misc";
                     foreach(var ln in data) {
                         try {
                             if(!String.IsNullOrEmpty(ln.Trim()) && ln.Trim().StartsWith("--Genre=")) {
                                 var g = ln.Split("=", StringSplitOptions.RemoveEmptyEntries);
-                                smName = g[1];
+                                genre = g[1];
                             }
 
                             if(!String.IsNullOrEmpty(ln.Trim()) && !ln.Trim().StartsWith("--")) {
-                                var wpt = ln.Split("|", StringSplitOptions.RemoveEmptyEntries);
+                                var parts = ln.Split("|", StringSplitOptions.RemoveEmptyEntries);
                                 dynamic newObj = new System.Dynamic.ExpandoObject();
-                                newObj.Name = wpt[0];
-                                newObj.url = wpt[1];
-                                newObj.index = sx;
-                                newObj.Category = smName;
+                                newObj.Name = parts[0];
+                                newObj.url = parts[1];
+                                newObj.index = stationIndex;
+                                newObj.Category = genre;
                                 rList.Add(newObj);
-                                sx++;
+                                stationIndex++;
                             }
                         } catch(Exception ex) {
                             SkScLogger.Log("DataController Music station data error: " + ln, "INFO");
@@ -102,38 +101,38 @@ namespace CalroTra.Controllers {
 
         [HttpGet]
         public JsonResult GetElevationData(int id = 0, int t_distance = 50, float t_resolution = 0.2F) {
-            float[] ed = new float[0];
+            float[] elevations = new float[0];
             try {
                 if(SkyConnect.staticSkyInterface.skyInterface.IsConnected && SkScConfig.isEGPWSActive) {
-                    int dp = (int)(t_distance / t_resolution);
+                    int pointCount = (int)(t_distance / t_resolution);
                     var plat = SkyConnect.staticSkyInterface.skyInterface.skyFunctions.Values.Where(f => f.Function == "position/latitude").FirstOrDefault();
                     var plng = SkyConnect.staticSkyInterface.skyInterface.skyFunctions.Values.Where(f => f.Function == "position/longitude").FirstOrDefault();
                     var pheading = SkyConnect.staticSkyInterface.skyInterface.skyFunctions.Values.Where(f => f.Function == "indicators/heading").FirstOrDefault();
 
                     if(plat != null && plng != null && pheading != null) {
-                        ed = new float[dp];
+                        elevations = new float[pointCount];
                         float lat = Convert.ToSingle(Convert.ToDouble(plat.DataDef.DataValue));
                         float lng = Convert.ToSingle(Convert.ToDouble(plng.DataDef.DataValue));
                         float heading = Convert.ToSingle(Convert.ToDouble(pheading.DataDef.DataValue));
                         float distance = 0;
-                        ed[0] = (float)(NetGlobe.NetGlobeRepository.get_elevation(lat, lng) * 3.28084);
-                        for(int i = 1; i < dp; i++) {
-                            distance += (float)t_resolution;
-                            NetGlobe.NetGlobeRepository.GeoLocation cLoc = new NetGlobe.NetGlobeRepository.GeoLocation {
+                        elevations[0] = (float)(NetGlobe.NetGlobeRepository.get_elevation(lat, lng) * 3.28084);
+                        for(int i = 1; i < pointCount; i++) {
+                            distance += t_resolution;
+                            NetGlobe.NetGlobeRepository.GeoLocation planeLocation = new NetGlobe.NetGlobeRepository.GeoLocation {
                                 Latitude = lat,
                                 Longitude = lng
                             };
-                            var aLoc = NetGlobe.NetGlobeRepository.FindPointAtDistanceFrom(cLoc, NetGlobe.NetGlobeRepository.DegreesToRadians(heading), distance);
-                            ed[i] = (float)(NetGlobe.NetGlobeRepository.get_elevation((float)aLoc.Latitude, (float)aLoc.Longitude) * 3.28084);
+                            var pointLocation = NetGlobe.NetGlobeRepository.FindPointAtDistanceFrom(planeLocation, NetGlobe.NetGlobeRepository.DegreesToRadians(heading), distance);
+                            elevations[i] = (float)(NetGlobe.NetGlobeRepository.get_elevation((float)pointLocation.Latitude, (float)pointLocation.Longitude) * 3.28084);
                         }
                     }
                 }
             } catch(Exception e) {
                 SkScLogger.LogException(e, "DataController GetElevationData", "ERROR");
-                ed = new float[0];
+                elevations = new float[0];
             }
 
-            return Json(ed);
+            return Json(elevations);
         }
 
         [HttpGet, HttpPost]
