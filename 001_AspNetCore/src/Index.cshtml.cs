@@ -80,9 +80,9 @@ public partial class Views_PFD_Index : global::Microsoft.AspNetCore.Mvc.Razor.Ra
         // This is set before any output is written, so the value is already in ViewData when the
         // layout renders after the view body.
         ViewBag.Title = "Flight widget";
-        // This only registers the footer section. The layout invokes up later, and its writes land
-        // where the layout renders "footer", not at this point in the body.
-        DefineSection("footer", up);
+        // This only registers the footer section. The layout invokes WriteFooterSectionAsync later,
+        // and its writes land where the layout renders "footer", not at this point in the body.
+        DefineSection("footer", WriteFooterSectionAsync);
         WriteLiteral("\r\n");
 
         // Each element's unique id string must differ from every other element's on the page. The
@@ -159,7 +159,7 @@ public partial class Views_PFD_Index : global::Microsoft.AspNetCore.Mvc.Razor.Ra
     /// This is the body of the "footer" section. It emits the stylesheet link and then the charting
     /// scripts in a fixed order.
     /// </summary>
-    private async Task up()
+    private async Task WriteFooterSectionAsync()
     {
         WriteLiteral("\r\n    ");
         __tagHelperExecutionContext = __tagHelperScopeManager.Begin("link", TagMode.SelfClosing, "1858a8bd8d31170db8ff5ea2c4e4ca631d211f0d0", async () => {
