@@ -16,7 +16,7 @@ namespace CalroTra.Tests
         public HttpClient Http { get; }
         public CookieContainer Cookies { get; } = new CookieContainer();
         public static string RepoRoot { get; } = FindRepoRoot();
-        public static string ProjectFolder => Path.Combine(RepoRoot, "002_CalroTra", "src", "CalroTra");
+        public static string ProjectFolder => Path.Combine(RepoRoot, "src", "CalroTra");
         // The program's own build output, in the configuration of this test build (bin/<configuration>/net10.0).
         public static string ProgramOutput => Path.Combine(ProjectFolder, "bin", new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar)).Parent.Name, "net10.0");
 
@@ -187,7 +187,7 @@ namespace CalroTra.Tests
         private static string FindRepoRoot()
         {
             var dir = new DirectoryInfo(AppContext.BaseDirectory);
-            while (!Directory.Exists(Path.Combine(dir.FullName, "002_CalroTra")))
+            while (!Directory.Exists(Path.Combine(dir.FullName, "src", "CalroTra")))
             {
                 dir = dir.Parent;
             }
